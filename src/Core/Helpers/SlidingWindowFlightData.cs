@@ -1,0 +1,68 @@
+using IxlaZa.Core.Models;
+
+namespace IxlaZa.Core.Helpers;
+/// <summary>
+/// Keeps flight data samples no older than the max window, measured against the newest timestamp
+/// added; samples are assumed to arrive in increasing timestamp order.
+/// </summary>
+public class SlidingWindowFlightData
+{
+    private readonly TimeSpan _maxWindowSize;
+    private readonly LinkedList<(TimeSpan timestamp, DateTime realTime, FlightData value)> _values;
+
+    public SlidingWindowFlightData(TimeSpan maxWindowSize)
+    {
+        _maxWindowSize = maxWindowSize;
+        _values = new LinkedList<(TimeSpan timestamp, DateTime realTime, FlightData value)>();
+    }
+
+    public void Clear()
+    {
+        _values.Clear();
+    }
+
+    public void Add(TimeSpan timestamp, DateTime realTime, FlightData value)
+    {
+        // Add the new data point
+        _values.AddLast((timestamp, realTime, value));
+
+        // Remove outdated values
+        RemoveOldValues(timestamp);
+    }
+
+    /// <summary>
+    /// Trims from the front only, so out-of-order timestamps can leave older samples behind later
+    /// ones.
+    /// </summary>
+    private void RemoveOldValues(TimeSpan currentTime)
+    {
+        // Remove values older than the window size
+        while (_values.Count > 0 && (currentTime - _values.First!.Value.timestamp) > _maxWindowSize)
+        {
+            _values.RemoveFirst();
+        }
+    }
+
+    public (TimeSpan timestamp, DateTime realTime, FlightData value)? GetValueFrom(TimeSpan timeAgo)
+    {
+        // Returns the oldest sample within the requested span, or null when history does not yet
+        // reach back that far.
+        return (GetValuesInWindow(timeAgo))?[0];
+    }
+
+    /// <summary>
+    /// Returns null when empty, or when the oldest sample is newer than the window start unless
+    /// allowSmallerWindow accepts partial history.
+    /// </summary>
+    public List<(TimeSpan timestamp, DateTime realTime, FlightData value)>? GetValuesInWindow(TimeSpan windowSize, bool allowSmallerWindow = false)
+    {
+        if (_values.Count == 0) return null;
+
+        TimeSpan windowStart = _values.Last!.Value.timestamp - windowSize;
+        List<(TimeSpan timestamp, DateTime realTime, FlightData value)>? valuesInWindow =
+            _values.Where(v => v.timestamp >= windowStart).ToList();
+
+        // A window that starts exactly on the oldest sample counts as full.
+        return _values.First!.Value.timestamp > windowStart && !allowSmallerWindow ? null : valuesInWindow;
+    }
+}

@@ -1,0 +1,24 @@
+namespace IxlaZa.Core.Services;
+
+using System.Threading.Tasks;
+using Models;
+
+public interface IUserService
+{
+    (string Email, string Password)? GetCredentials();
+    void StoreCredentials(string email, string password);
+    void ClearCredentials();
+    bool IsLoggedIn();
+    Task Login(string username, string password);
+    Task AutoLogin();
+    void Logout();
+    Task<User?> GetUser();
+    Task<Pilot> SwitchAirlineAsync(int airlineId);
+
+    /// <summary>
+    /// Kept only as a forwarding default so existing callers of the old name still compile; it adds
+    /// no behaviour of its own.
+    /// </summary>
+    [System.Obsolete("Use StoreCredentials instead.")]
+    void StoreCredentilss(string email, string password) => StoreCredentials(email, password);
+}

@@ -1,0 +1,6 @@
+namespace IxlaZa.Core.Simulator.Interfaces;
+
+public interface IXPlaneDiscoveryService
+{
+    void Start();
+}
