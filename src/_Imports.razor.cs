@@ -6,27 +6,25 @@ using static Microsoft.AspNetCore.Components.Web.RenderMode;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Forms;
+#if WINDOWS
 using Microsoft.AspNetCore.Components.WebView;
 using Microsoft.AspNetCore.Components.WebView.WindowsForms;
 using Microsoft.Web.WebView2.Core;
+#endif
 using IxlaZa.Shared.Layout;
 using IxlaZa.Shared.Components;
 using IxlaZa.Features.Dashboard;
 using IxlaZa.Features.AirlineSelect;
 using IxlaZa.Features.Login;
 using IxlaZa.Features.Timetable;
-using IxlaZa.Features.Status;
 using IxlaZa.Features.Dispatch;
 using IxlaZa.Features.Logbook;
-using IxlaZa.Features.Counters;
 using IxlaZa.Features.Chat;
 using IxlaZa.Features.LiveMap;
 using IxlaZa.Features.Settings;
 using IxlaZa.Features.Pirep;
 using IxlaZa.Features.Debug;
 using IxlaZa.Features.Bookings;
-using IxlaZa.Features.HubDash;
-using IxlaZa.Features.AirportTraffic;
 
 #pragma warning disable 1591
 

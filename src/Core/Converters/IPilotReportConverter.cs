@@ -11,5 +11,5 @@ namespace IxlaZa.Core.Converters;
 public interface IPilotReportConverter
 {
     PilotReportRequestDto ConvertPilotReportRequest(Pirep pirep);
-    ContinuationOffer ConvertContinuationOffer(ContinuationOfferDto continuationOfferDto);
+    ContinuationOffer? ConvertContinuationOffer(ContinuationOfferDto? continuationOfferDto);
 }

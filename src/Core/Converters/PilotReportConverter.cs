@@ -3,12 +3,6 @@ using IxlaZa.Core.Models.Api;
 
 namespace IxlaZa.Core.Converters;
 
-public interface IPilotReportConverter
-{
-    PilotReportRequestDto ConvertPilotReportRequest(Pirep pirep);
-    ContinuationOffer? ConvertContinuationOffer(ContinuationOfferDto? offer);
-}
-
 public class PilotReportConverter(IFlightEventConverter flightEventConverter) : IPilotReportConverter
 {
     private readonly IFlightEventConverter _flightEventConverter = flightEventConverter;

@@ -4,12 +4,6 @@ using IxlaZa.Core.Models.Enums;
 
 namespace IxlaZa.Core.Converters;
 
-public interface IPositionReportConverter
-{
-    PositionReportRequestDto ConvertPositionReportRequest(
-        DateTime timestamp, FlightState flightState, Booking booking, Airline airline);
-}
-
 public class PositionReportConverter : IPositionReportConverter
 {
     public PositionReportRequestDto ConvertPositionReportRequest(

@@ -2,11 +2,6 @@ using IxlaZa.Core.Models;
 using IxlaZa.Core.Models.Api;
 
 namespace IxlaZa.Core.Converters;
-public interface IRankConverter
-{
-    Rank ConvertRank(RankDto rankDto);
-}
-
 public class RankConverter : IRankConverter
 {
     public Rank ConvertRank(RankDto rankDto)

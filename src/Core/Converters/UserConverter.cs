@@ -2,11 +2,6 @@ using IxlaZa.Core.Models;
 using IxlaZa.Core.Models.Api;
 
 namespace IxlaZa.Core.Converters;
-public interface IUserConverter
-{
-    User ConvertUser(UserDto userDto);
-}
-
 public class UserConverter(IPilotConverter pilotConverter, IAirlineConverter airlineConverter) : IUserConverter
 {
     private readonly IPilotConverter _pilotConverter = pilotConverter;

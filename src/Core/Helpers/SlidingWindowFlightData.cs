@@ -43,7 +43,7 @@ public class SlidingWindowFlightData
         }
     }
 
-    public (TimeSpan timestamp, DateTime realTime, FlightData value)? GetValueFrom(TimeSpan timeAgo)
+    public (TimeSpan FlightTime, DateTime Timestamp, FlightData FlightData)? GetValueFrom(TimeSpan timeAgo)
     {
         // Returns the oldest sample within the requested span, or null when history does not yet
         // reach back that far.
@@ -54,7 +54,7 @@ public class SlidingWindowFlightData
     /// Returns null when empty, or when the oldest sample is newer than the window start unless
     /// allowSmallerWindow accepts partial history.
     /// </summary>
-    public List<(TimeSpan timestamp, DateTime realTime, FlightData value)>? GetValuesInWindow(TimeSpan windowSize, bool allowSmallerWindow = false)
+    public List<(TimeSpan FlightTime, DateTime Timestamp, FlightData FlightData)>? GetValuesInWindow(TimeSpan windowSize, bool allowSmallerWindow = false)
     {
         if (_values.Count == 0) return null;
 

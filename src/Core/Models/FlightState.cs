@@ -134,7 +134,7 @@ namespace IxlaZa.Core.Models
         /// Returns the earliest due event that is still the current one for its type, or null when
         /// nothing is due. Stale elements that come up along the way are dropped.
         /// </summary>
-        public (ScheduledEventType, List<FlightEvent>?)? GetEvent()
+        public (ScheduledEventType evt, List<FlightEvent>? flightEvents)? GetEvent()
         {
             while (flightProcessingEvents.TryPeek(out PriorityQueueElement? element, out TimeSpan triggerTime))
             {

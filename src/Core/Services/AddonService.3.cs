@@ -4,14 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxlaZa.Core.Helpers;
-using IxlaZa.Core.Interfaces;
-using IxlaZa.Core.Interfaces.Sim;
-using IxlaZa.Core.Interfaces.Store;
 using IxlaZa.Core.Logging;
 using IxlaZa.Core.Models;
 using IxlaZa.Core.Models.Enums;
-using IxlaZa.Core.Models.Items;
-using IxlaZa.Core.MSFS;
 
 namespace IxlaZa.Core.Services
 {
@@ -56,7 +51,7 @@ namespace IxlaZa.Core.Services
             string aircraftType,
             List<string> aircraftNames,
             string aircraftFile,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             addons.Add(new Addon
             {
@@ -80,7 +75,7 @@ namespace IxlaZa.Core.Services
             string aircraftType,
             List<string> aircraftNames,
             string aircraftFile,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             addons.Add(new Addon
             {
@@ -108,7 +103,7 @@ namespace IxlaZa.Core.Services
             string aircraftType,
             List<string> aircraftNames,
             string aircraftFile,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             aircraftFile = NormalizeMsfsPath(aircraftFile);
 
@@ -130,7 +125,7 @@ namespace IxlaZa.Core.Services
             string aircraftType,
             List<string> aircraftNames,
             string aircraftFile,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             aircraftFile = NormalizeMsfsPath(aircraftFile);
 
@@ -158,7 +153,7 @@ namespace IxlaZa.Core.Services
             List<string> aircraftFiles,
             string description,
             string reportedType,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             foreach (var aircraftFile in aircraftFiles)
             {
@@ -190,7 +185,7 @@ namespace IxlaZa.Core.Services
             List<string> aircraftFiles,
             string description,
             string reportedType,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             foreach (var aircraftFile in aircraftFiles)
             {
@@ -220,7 +215,7 @@ namespace IxlaZa.Core.Services
             string aircraftType,
             List<string> aircraftNames,
             string aircraftFile,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             var addon = new Addon
             {
@@ -242,7 +237,7 @@ namespace IxlaZa.Core.Services
             string aircraftType,
             List<string> aircraftNames,
             string aircraftFile,
-            string[] flapPositions)
+            string[]? flapPositions = null)
         {
             var addon = new Addon
             {
@@ -265,7 +260,7 @@ namespace IxlaZa.Core.Services
         /// empty array means no flap data is known (stored as null), and anything else is used as
         /// given.
         /// </summary>
-        private string[] GetFlapPositions(string[] flapPositions, string aircraftType)
+        private string[]? GetFlapPositions(string[]? flapPositions, string aircraftType)
         {
             // An empty array is turned into null so the missing-flaps report treats "explicitly
             // none" the same way as "no detents".

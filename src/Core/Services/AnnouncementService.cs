@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using IxlaZa.Core.Helpers;
-using IxlaZa.Core.Interfaces;
 using IxlaZa.Core.Models;
 using IxlaZa.Core.Models.Enums;
 using IxlaZa.Core.Logging;

@@ -502,7 +502,7 @@ namespace IxlaZa.Core.Services
 
         private static bool HasCockpitPreparationStarted(FlightState flightState, Booking? booking)
         {
-            return flightState.FlightPhase == FlightPhase.Unknown && booking is not null;
+            return flightState.FlightPhase == FlightPhase.OnBlocks && booking is not null;
         }
 
         private void ChangeStateCockpitPreparation(FlightState flightState, Booking? booking, FlightData flightData)
@@ -544,7 +544,7 @@ namespace IxlaZa.Core.Services
 
         private static bool HasCrashed(FlightState flightState, FlightData flightData)
         {
-            return flightState.FlightPhase is not (FlightPhase.Unknown or FlightPhase.Crashed) && flightData.HasCrashed;
+            return flightState.FlightPhase is not (FlightPhase.OnBlocks or FlightPhase.Crashed) && flightData.HasCrashed;
         }
 
         private void ChangeStateCrashed(FlightState flightState, FlightData flightData)
@@ -2221,7 +2221,7 @@ namespace IxlaZa.Core.Services
         {
             // The flight counts as running from pushback until arrival. Boarding and everything
             // from ArrivedAtGate on are excluded from timing and event detectors.
-            var notStarted = flightPhase is FlightPhase.Unknown or FlightPhase.Boarding;
+            var notStarted = flightPhase is FlightPhase.OnBlocks or FlightPhase.Boarding;
             var ended = flightPhase is FlightPhase.ArrivedAtGate or FlightPhase.Deboarding or FlightPhase.Arrived or FlightPhase.Crashed;
 
             return !(notStarted || ended);

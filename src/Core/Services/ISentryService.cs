@@ -16,7 +16,7 @@ public interface ISentryService
     /// </summary>
     void ConfigureScope(string email);
 
-    void ReportAircraftData(List<(string, string)> tags);
+    void ReportAircraftData(List<(string Name, string Value)> tags);
 
     /// <summary>
     /// Maps the simulator enum to a display name for error-report tags.

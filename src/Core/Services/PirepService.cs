@@ -22,6 +22,17 @@ namespace IxlaZa.Core.Services
         }
 
         /// <summary>
+        /// Files the report; the offer comes with the answer, or else from the airline's booking.
+        /// </summary>
+        public async Task<ContinuationOffer?> SendPirep(Pirep pirep)
+        {
+            var response = await _apiClientV1.PilotReport(_pilotReportConverter.ConvertPilotReportRequest(pirep));
+            Log.Info($"PIREP {response.PirepId} filed");
+            return _pilotReportConverter.ConvertContinuationOffer(response.ContinuationOffer)
+                ?? await FetchPendingOfferAsync(pirep.Airline.Id);
+        }
+
+        /// <summary>
         /// A continuation offer is returned only when the airline has no active booking; any
         /// existing booking suppresses it.
         /// </summary>

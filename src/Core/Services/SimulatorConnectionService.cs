@@ -313,6 +313,6 @@ public class SimulatorConnectionService(
 
     private static bool IsXPlane(FlightSimulator flightSimulator)
     {
-        return flightSimulator is FlightSimulator.XPlane or FlightSimulator.XPlane11 or FlightSimulator.XPlane12;
+        return flightSimulator is FlightSimulator.XPlane10 or FlightSimulator.XPlane11 or FlightSimulator.XPlane12;
     }
 }

@@ -29,7 +29,7 @@ namespace IxlaZa.Core.Services
         private          IRankConverter       _rankConverter  = rankConverter;
         private          IPilotConverter      _pilotConverter = pilotConverter;
 
-        public (string email, string password)? GetCredentials()
+        public (string Email, string Password)? GetCredentials()
         {
             // Null when no "Connect" entry exists, so a first run returns null here instead of
             // failing.

@@ -56,7 +56,7 @@ public partial class Bookings : ComponentBase, IDisposable
             await ApplicationService.AnswerContinuationAsync(accept);
         }
         catch (ApiException exception)
-            when (exception.RequestError is ApiRequestError.ContinuationOfferNotFound or ApiRequestError.ContinuationOfferNoLongerValid)
+            when (exception.RequestError is ApiRequestError.NoContinuationOffer or ApiRequestError.ContinuationExpired)
         {
             // Annoying but possible: the pilot answered from another client,
             // or the window lapsed while this one was open. Either way the

@@ -142,8 +142,8 @@ public partial class PirepReview : ComponentBase, IDisposable
             await FinishFlightAsync(AppPage.Logbook);
         }
         catch (ApiException ex) when (ex.RequestError is
-            ApiRequestError.InvalidStatus or
-            ApiRequestError.TooLate)
+            ApiRequestError.NoContinuationOffer or
+            ApiRequestError.ContinuationExpired)
         {
             // A closed or expired offer cannot be answered again, so the page swaps the Yes/No
             // buttons for a plain Go to Logbook.

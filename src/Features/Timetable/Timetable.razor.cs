@@ -6,6 +6,7 @@ using IxlaZa.Core.Navigation;
 using IxlaZa.Core.Models;
 using IxlaZa.Core.Helpers;
 using IxlaZa.Core.Models.Api;
+using IxlaZa.Core.Models.Enums;
 using IxlaZa.Core.Models.Events;
 using IxlaZa.Core.Services;
 using IxlaZa.Shared.Components;

@@ -22,7 +22,7 @@ public class AppFooter : ComponentBase, IDisposable
         // Seed from current state — event won't replay on remount
         var apiStatus = ApplicationService.SignedInUser != null
             ? ApiConnectionStatus.Connected
-            : ApiConnectionStatus.Disconnected;
+            : ApiConnectionStatus.NotConnected;
         ApplyApiStatus(apiStatus);
 
         ApplyWsStatus(ChatService.ConnectionState);
@@ -45,7 +45,7 @@ public class AppFooter : ComponentBase, IDisposable
 
     private void ApplyApiStatus(ApiConnectionStatus status)
     {
-        _apiConnected = status is ApiConnectionStatus.Connected or ApiConnectionStatus.Reconnected;
+        _apiConnected = status is ApiConnectionStatus.Connected or ApiConnectionStatus.Upload;
         UpdateBadge();
     }
 
