@@ -4,6 +4,7 @@
 // Windows).
 using System.ComponentModel;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.FileProviders;
 
 namespace Microsoft.AspNetCore.Components.WebView.WindowsForms;
@@ -31,5 +32,14 @@ public class BlazorWebView : Control
     public virtual IFileProvider CreateFileProvider(string contentRootDir)
     {
         return new PhysicalFileProvider(contentRootDir);
+    }
+}
+
+public static class BlazorWebViewServiceCollectionExtensions
+{
+    /// <summary>The web view's own services.</summary>
+    public static IServiceCollection AddWindowsFormsBlazorWebView(this IServiceCollection services)
+    {
+        return services.AddBlazorWebView();
     }
 }

@@ -1,4 +1,4 @@
-using IxlaZa.Core.Converters;
+using Microsoft.Extensions.DependencyInjection;
 using IxlaZa.Core.Models;
 using IxlaZa.Core.Models.Enums;
 using IxlaZa.Core.Models.FlightEvents;
@@ -8,13 +8,8 @@ namespace IxlaZa.Tests;
 
 public class FlightPhaseTests
 {
-    private static FlightDataProcessingService CreateService()
-    {
-        var settings = new SettingsService();
-        var versions = new VersionService();
-        return new FlightDataProcessingService(new TimeService(), versions, new AddonService(),
-            new LocationService(new ApiClientV1(settings, versions), new LocationConverter()));
-    }
+    private static IFlightDataProcessingService CreateService() =>
+        TestHost.CreateServices().GetRequiredService<IFlightDataProcessingService>();
 
     private static Booking CreateBooking() => new()
     {
