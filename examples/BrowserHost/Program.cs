@@ -7,9 +7,12 @@ using IxlaZa.Core.Services;
 log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository());
 
 var builder = WebApplication.CreateBuilder(args);
+builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.WebHost.UseUrls(builder.Configuration["urls"] ?? "http://127.0.0.1:5080");
 builder.WebHost.UseStaticWebAssets();
-builder.Services.AddRazorComponents().AddInteractiveServerComponents();
+// One window: the services are the program's singletons, so a closed or reloaded page's circuit
+// is disposed at once rather than kept listening to them.
+builder.Services.AddRazorComponents().AddInteractiveServerComponents(options => options.DisconnectedCircuitMaxRetained = 0);
 builder.Services.AddIxlaZa();
 builder.Services.AddSingleton<IWindowService, BrowserWindowService>();
 

@@ -105,9 +105,12 @@ public class StartTests
         using var context = TestHost.CreateContext();
         var cut = context.Render<Features.Settings.Settings>();
 
+        cut.Find("input[placeholder]").Change("http://127.0.0.1:5090/api/v1/");
         cut.FindAll("input[type=checkbox]").Single(i => i.ParentElement!.TextContent.Contains("Chat messages")).Change(false);
         cut.Find("button.btn--accent").Click();
 
-        Assert.False(new SettingsService().ChatNotification);
+        var restarted = new SettingsService();
+        Assert.False(restarted.ChatNotification);
+        Assert.Equal("http://127.0.0.1:5090/api/v1/", restarted.ApiUrl);
     }
 }

@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using Bunit;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using IxlaZa.Core.Services;
 
@@ -23,14 +24,39 @@ public static class TestHost
         return services.AddIxlaZa().AddSingleton<IWindowService, TestWindow>();
     }
 
-    public static ServiceProvider CreateServices() => new ServiceCollection().AddTestServices().BuildServiceProvider();
+    /// <summary>
+    /// With an API URL the program talks to that server (a Debug build honours the override).
+    /// </summary>
+    public static ServiceProvider CreateServices(string? apiUrl = null)
+    {
+        var services = new ServiceCollection().AddTestServices().BuildServiceProvider();
+        PointAt(services, apiUrl);
+        return services;
+    }
 
-    public static BunitContext CreateContext()
+    public static BunitContext CreateContext(string? apiUrl = null)
     {
         var context = new BunitContext();
         context.JSInterop.Mode = JSRuntimeMode.Loose;
         context.Services.AddTestServices();
+        PointAt(context.Services, apiUrl);
         return context;
+    }
+
+    private static void PointAt(IServiceProvider services, string? apiUrl)
+    {
+        services.GetRequiredService<ISettingsService>().ApiUrlOverride = apiUrl;
+    }
+
+    /// <summary>
+    /// Starts the web API stand-in on a free port of 127.0.0.1, or on the given one.
+    /// </summary>
+    public static async Task<(WebApplication App, string ApiUrl)> StartApiServer(int port = 0,
+        string applicationKey = ApiServer.Store.DefaultApplicationKey)
+    {
+        var app = ApiServer.ApiServerApp.Build(["--port", port.ToString(), "--application-key", applicationKey]);
+        await app.StartAsync();
+        return (app, app.Urls.First() + "/api/v1/");
     }
 
     public sealed class TestWindow : IWindowService

@@ -3,8 +3,14 @@ namespace IxlaZa.Core.Helpers
     static class BuildConfig
     {
         /// <summary>
-        /// Fixed at false; nothing at run time changes it.
+        /// True in Debug builds, false in Release builds: only a Debug build honours the settings'
+        /// API URL override.
         /// </summary>
-        public static bool IsDebug { get; } = false;
+        public static bool IsDebug { get; } =
+#if DEBUG
+            true;
+#else
+            false;
+#endif
     }
 }
