@@ -111,6 +111,7 @@ public static class ApiServerApp
             });
         });
 
+        BookingEndpoints.Map(app, store);
         return app;
     }
 
@@ -160,6 +161,7 @@ public static class ApiServerApp
                 Username = airline.Username,
                 Prefix = airline.Prefix,
                 AccentColor = airline.AccentColor,
+                NavigraphLinked = airline.NavigraphLinked,
                 LogoUrlLight = "",
                 LogoUrlDark = "",
                 Booking = booking == null ? null : new AirlineBookingDto
@@ -210,8 +212,8 @@ public static class ApiServerApp
             FleetName = aircraft.FleetName,
             Oew = aircraft.Oew,
             Mzfw = aircraft.Mzfw,
-            PaxWgt = 84,
-            BagWgt = 15,
+            PaxWgt = BookingEndpoints.PassengerKg,
+            BagWgt = BookingEndpoints.BagKg,
             State = new AircraftStateDto
             {
                 Status = "parked",
@@ -255,7 +257,7 @@ public static class ApiServerApp
             DepartureGate = from.Stands.FirstOrDefault(s => s.Id == booking.StandId)?.Name,
             DispatchId = booking.DispatchId,
             SbOptions = booking.SimbriefOptions,
-            SimbriefOfp = null,
+            SimbriefOfp = BookingEndpoints.SimbriefOfp(store, booking),
             ValidTo = booking.CreatedAt.AddDays(1),
             CreatedAt = booking.CreatedAt,
             UpdatedAt = booking.UpdatedAt,

@@ -5,7 +5,7 @@ using IxlaZa.Core.Models.Api;
 
 namespace IxlaZa.ApiServer;
 
-public record AirlineRec(int Id, string Name, string Username, string Prefix, string AccentColor);
+public record AirlineRec(int Id, string Name, string Username, string Prefix, string AccentColor, bool NavigraphLinked);
 
 public record StandRec(int Id, string Name, double Latitude, double Longitude);
 
@@ -110,8 +110,8 @@ public class Store
 
     public List<AirlineRec> Airlines { get; } =
     [
-        new(1, "Northwind Airways", "northwind", "NWA", "#1f6feb"),
-        new(2, "Alpine Connect", "alpine", "ALC", "#d32f2f"),
+        new(1, "Northwind Airways", "northwind", "NWA", "#1f6feb", true),
+        new(2, "Alpine Connect", "alpine", "ALC", "#d32f2f", false),
     ];
 
     public List<AirportRec> Airports { get; } =
@@ -150,6 +150,7 @@ public class Store
         new() { Id = 1, AirlineId = 1, Name = "Airbus A320", Registration = "G-NWAA", FleetCode = "A320", FleetName = "A320 family", Oew = 42600, Mzfw = 62500, LocationIcao = "EGLL", StandId = 101, FuelKg = 3200 },
         new() { Id = 2, AirlineId = 1, Name = "Airbus A320", Registration = "G-NWAB", FleetCode = "A320", FleetName = "A320 family", Oew = 42600, Mzfw = 62500, LocationIcao = "EDDF", StandId = 201, FuelKg = 2800 },
         new() { Id = 3, AirlineId = 1, Name = "Boeing 737-800", Registration = "G-NWAC", FleetCode = "B738", FleetName = "737 NG", Oew = 41400, Mzfw = 62700, LocationIcao = "LFPG", StandId = 301, FuelKg = 0 },
+        new() { Id = 6, AirlineId = 1, Name = "Boeing 737-800", Registration = "G-NWAD", FleetCode = "B738", FleetName = "737 NG", Oew = 41400, Mzfw = 62700, LocationIcao = "EGLL", StandId = 103, FuelKg = 2100 },
         new() { Id = 4, AirlineId = 2, Name = "Airbus A320", Registration = "HB-ALA", FleetCode = "A320", FleetName = "A320 family", Oew = 42600, Mzfw = 62500, LocationIcao = "EHAM", StandId = 401, FuelKg = 1500 },
         new() { Id = 5, AirlineId = 2, Name = "Boeing 737-800", Registration = "HB-ALB", FleetCode = "B738", FleetName = "737 NG", Oew = 41400, Mzfw = 62700, LocationIcao = "LSZH", StandId = 501, FuelKg = 0 },
     ];

@@ -4,6 +4,9 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using IxlaZa.Core.Services;
 
+// The tests share one settings folder, as the program's instances on one machine do.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace IxlaZa.Tests;
 
 /// <summary>

@@ -1,0 +1,102 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using IxlaZa.Core.Models.Api;
+using IxlaZa.Core.Models.Enums;
+using IxlaZa.Core.Navigation;
+using IxlaZa.Core.Services;
+using IxlaZa.Features.Dispatch;
+
+namespace IxlaZa.Tests;
+
+public class BookingTests : IAsyncLifetime
+{
+    private Microsoft.AspNetCore.Builder.WebApplication _server = null!;
+    private string _apiUrl = null!;
+
+    public async Task InitializeAsync() => (_server, _apiUrl) = await TestHost.StartApiServer();
+
+    public async Task DisposeAsync() => await _server.DisposeAsync();
+
+    /// <summary>Signs the seeded pilot in for Northwind Airways and books NWA101 EGLL-EDDF with a dispatch.</summary>
+    private static async Task<IApplicationService> BookFromTimetable(IServiceProvider services)
+    {
+        var application = services.GetRequiredService<IApplicationService>();
+        await application.Login("pilot@example.org", "pilot123");
+        await application.SwitchAirlineAsync(1);
+
+        var timetable = services.GetRequiredService<ITimetableService>();
+        var flight = (await timetable.GetFlightsAsync(1))!.Flights.Single(f => f.Callsign == "NWA101");
+        var booking = await timetable.BookFlightAsync(1, flight.Id, flight.EligibleAircraft[0].Id);
+        application.SelectPilot((await timetable.GetPilotAsync(1))!);
+        await application.DispatchAndAcceptAsync(new DispatchRequestDto { AirlineId = 1, BookingId = booking!.Booking!.Id, Network = "VATSIM" });
+        await application.RefreshBooking();
+        return application;
+    }
+
+    [Fact]
+    public async Task PilotBooksAFlightFromTheTimetableAndCannotBookASecond()
+    {
+        using var services = TestHost.CreateServices(_apiUrl);
+        var timetable = services.GetRequiredService<ITimetableService>();
+
+        var application = await BookFromTimetable(services);
+
+        Assert.Equal(ApplicationState.ReadyToStart, application.ApplicationState);
+        Assert.Equal("EGLL", application.Flight!.Departure.Ident);
+        Assert.Equal(DispatchNetwork.Vatsim, application.Flight.Network);
+        Assert.Equal("A10", application.Flight.DepartureGate);
+        Assert.NotNull(application.Flight.DispatchId);
+        var second = await Assert.ThrowsAsync<ApiException>(() => timetable.BookFlightAsync(1, 3, 2));
+        Assert.Equal(ApiRequestError.ActiveBookingExists, second.RequestError);
+    }
+
+    [Fact]
+    public async Task PilotChangesTheGatePrefilesAndCancelsThenBooksAgain()
+    {
+        using var services = TestHost.CreateServices(_apiUrl);
+        var application = await BookFromTimetable(services);
+        var bookings = services.GetRequiredService<IBookingService>();
+        var flight = application.Flight!;
+
+        var stands = (await bookings.ChangeGate(new ChangeGateRequestDto { AirlineId = 1, BookingId = flight.Id }))!.AvailableStands!;
+        Assert.True(stands.Single(s => s.Name == "B34").Occupied);
+        Assert.False(stands.Single(s => s.Name == "A12").Occupied);
+        var occupied = await Assert.ThrowsAsync<ApiException>(() =>
+            bookings.ChangeGate(new ChangeGateRequestDto { AirlineId = 1, BookingId = flight.Id, StandId = stands.Single(s => s.Name == "B34").Id }));
+        Assert.Contains("STAND_OCCUPIED", occupied.Message);
+        await bookings.ChangeGate(new ChangeGateRequestDto { AirlineId = 1, BookingId = flight.Id, StandId = stands.Single(s => s.Name == "A12").Id });
+        await application.RefreshBooking();
+        Assert.Equal("A12", application.Flight!.DepartureGate);
+
+        var prefile = await bookings.Prefile(new PrefileRequestDto { AirlineId = 1, DispatchId = flight.DispatchId! });
+        Assert.StartsWith("https://my.vatsim.net/", prefile!.VatsimPrefileUrl);
+        Assert.Contains("callsign=NWA101", prefile.VatsimPrefileUrl);
+
+        await bookings.CancelBooking(new BookingCancelRequestDto { AirlineId = 1, BookingId = flight.Id });
+        application.CancelBooking();
+        Assert.Null(await bookings.GetBooking(1));
+        var again = await services.GetRequiredService<ITimetableService>().BookFlightAsync(1, 3, 2);
+        Assert.Equal("EDDF", again!.Booking!.DepartureAirport.Identifier);
+    }
+
+    [Fact]
+    public async Task EditDispatchRefusesAnOverweightPayloadAndReturnsToBookingsOnUpdate()
+    {
+        using var context = TestHost.CreateContext(_apiUrl);
+        var application = await BookFromTimetable(context.Services);
+        var cut = context.Render<EditDispatch>();
+
+        cut.FindAll("input[type=number]")[1].Change("300");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update Dispatch").Click();
+        cut.WaitForAssertion(() => Assert.Contains("DISPATCH_FAILED", cut.Markup), TimeSpan.FromSeconds(10));
+        Assert.Equal(AppPage.Login, context.Services.GetRequiredService<NavigationService>().CurrentPage);
+
+        cut.FindAll("input[type=number]")[1].Change("150");
+        cut.FindAll("input[type=number]")[3].Change("4200");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update Dispatch").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(AppPage.Bookings, context.Services.GetRequiredService<NavigationService>().CurrentPage), TimeSpan.FromSeconds(10));
+        Assert.Equal(150, application.Flight!.Passengers);
+        Assert.Equal(4200, application.Flight.Cargo);
+    }
+}
