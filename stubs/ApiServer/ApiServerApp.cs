@@ -101,17 +101,12 @@ public static class ApiServerApp
                 Status = 200,
                 Message = "OK",
                 Booking = booking == null ? null : ToBookingDto(store, booking),
-                ContinuationOffer = offer == null ? null : new ContinuationOfferDto
-                {
-                    BookingId = offer.Diverted.Id,
-                    ExpiresAt = offer.ExpiresAt,
-                    DiversionAirport = ToContinuationAirport(store.Airport(offer.Diverted.DivertedTo!)),
-                    DestinationAirport = ToContinuationAirport(store.Airport(offer.Diverted.To))
-                }
+                ContinuationOffer = offer == null ? null : FlightEndpoints.ToOfferDto(store, offer)
             });
         });
 
         BookingEndpoints.Map(app, store);
+        FlightEndpoints.Map(app, store);
         return app;
     }
 
@@ -275,9 +270,6 @@ public static class ApiServerApp
         Latitude = airport.Latitude,
         Longitude = airport.Longitude
     };
-
-    private static ContinuationAirportDto ToContinuationAirport(AirportRec airport) =>
-        new() { Icao = airport.Icao, Iata = airport.Iata, Name = airport.Name };
 
     internal static double Distance(AirportRec from, AirportRec to) =>
         GreatCircleCalculator.GetDistance(from.Latitude, from.Longitude, to.Latitude, to.Longitude);

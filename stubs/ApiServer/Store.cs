@@ -79,6 +79,7 @@ public class BookingRec
     public DateTime CreatedAt { get; init; } = DateTime.UtcNow;
     public DateTime UpdatedAt { get; set; } = DateTime.UtcNow;
     public PositionReportRequestDto? LastPosition { get; set; }
+    public DateTime LastPositionAt { get; set; }
     public string? DivertedTo { get; set; }
 }
 
@@ -140,6 +141,11 @@ public class Store
         },
         new()
         {
+            Id = 3, FirstName = "Jordan", LastName = "Captain", Email = "captain@example.org", Password = "captain123",
+            Memberships = [new(1, 13, "NWA003", "EDDF", new DateTime(2023, 9, 1, 0, 0, 0, DateTimeKind.Utc))]
+        },
+        new()
+        {
             Id = 2, FirstName = "Sam", LastName = "Copilot", Email = "copilot@example.org", Password = "copilot123",
             Memberships = [new(1, 12, "NWA002", "EDDF", new DateTime(2025, 1, 10, 0, 0, 0, DateTimeKind.Utc))]
         },
@@ -151,6 +157,7 @@ public class Store
         new() { Id = 2, AirlineId = 1, Name = "Airbus A320", Registration = "G-NWAB", FleetCode = "A320", FleetName = "A320 family", Oew = 42600, Mzfw = 62500, LocationIcao = "EDDF", StandId = 201, FuelKg = 2800 },
         new() { Id = 3, AirlineId = 1, Name = "Boeing 737-800", Registration = "G-NWAC", FleetCode = "B738", FleetName = "737 NG", Oew = 41400, Mzfw = 62700, LocationIcao = "LFPG", StandId = 301, FuelKg = 0 },
         new() { Id = 6, AirlineId = 1, Name = "Boeing 737-800", Registration = "G-NWAD", FleetCode = "B738", FleetName = "737 NG", Oew = 41400, Mzfw = 62700, LocationIcao = "EGLL", StandId = 103, FuelKg = 2100 },
+        new() { Id = 7, AirlineId = 1, Name = "Airbus A320", Registration = "G-NWAE", FleetCode = "A320", FleetName = "A320 family", Oew = 42600, Mzfw = 62500, LocationIcao = "EDDF", FuelKg = 0 },
         new() { Id = 4, AirlineId = 2, Name = "Airbus A320", Registration = "HB-ALA", FleetCode = "A320", FleetName = "A320 family", Oew = 42600, Mzfw = 62500, LocationIcao = "EHAM", StandId = 401, FuelKg = 1500 },
         new() { Id = 5, AirlineId = 2, Name = "Boeing 737-800", Registration = "HB-ALB", FleetCode = "B738", FleetName = "737 NG", Oew = 41400, Mzfw = 62700, LocationIcao = "LSZH", StandId = 501, FuelKg = 0 },
     ];
@@ -193,6 +200,48 @@ public class Store
     public List<OfferRec> Offers { get; } = [];
 
     private int _nextId = 1000;
+
+    public Store()
+    {
+        // Another pilot's flight in the air, for the live map.
+        SeededFlight = new BookingRec
+        {
+            Id = NextId(), UserId = 3, AirlineId = 1, Callsign = "NWA201", FlightNumber = "201", From = "EDDF", To = "LFPG",
+            AircraftId = 7, Altitude = 34000, DurationMinutes = 80, DepartureTime = DateTime.UtcNow
+        };
+        Bookings.Add(SeededFlight);
+    }
+
+    public BookingRec SeededFlight { get; }
+
+    /// <summary>
+    /// The seeded flight reports where it is now, flying its route over and over.
+    /// </summary>
+    public void AdvanceSeededFlight()
+    {
+        var from = Airport(SeededFlight.From);
+        var to = Airport(SeededFlight.To);
+        var progress = (DateTime.UtcNow - SeededFlight.CreatedAt).TotalMinutes / SeededFlight.DurationMinutes % 1;
+        var latitude = from.Latitude + (to.Latitude - from.Latitude) * progress;
+        var longitude = from.Longitude + (to.Longitude - from.Longitude) * progress;
+        var heading = (int)GreatCircleCalculator.CalculateInitialBearing(latitude, longitude, to.Latitude, to.Longitude);
+        SeededFlight.LastPosition = new PositionReportRequestDto
+        {
+            AirlineId = SeededFlight.AirlineId,
+            BookingId = SeededFlight.Id,
+            Timestamp = DateTime.UtcNow,
+            Altitude = SeededFlight.Altitude!.Value,
+            MagneticHeading = heading,
+            TrueHeading = heading,
+            Latitude = latitude,
+            Longitude = longitude,
+            GroundSpeed = 440,
+            DistanceRemaining = (int)GreatCircleCalculator.GetDistance(latitude, longitude, to.Latitude, to.Longitude),
+            Phase = 5,
+            TimeRemaining = TimeSpan.FromMinutes(SeededFlight.DurationMinutes * (1 - progress)).ToString(@"hh\:mm")
+        };
+        SeededFlight.LastPositionAt = DateTime.UtcNow;
+    }
 
     public int NextId() => ++_nextId;
 

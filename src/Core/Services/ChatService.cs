@@ -132,7 +132,7 @@ public sealed class ChatService(ISettingsService settingsService, IApiClientV1 a
             catch (Exception ex)
             {
                 LastConnectionError = ex.Message;
-                Log.Warn($"Chat connection to {ReverbUrl} failed", ex);
+                Log.Warn($"Chat connection to {ReverbUrl} failed: {ex.Message}");
             }
 
             SetActiveUsers([]);

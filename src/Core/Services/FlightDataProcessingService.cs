@@ -1420,6 +1420,17 @@ namespace IxlaZa.Core.Services
 
         private void DetectFuelIncrease(FlightState flightState, FlightData flightData)
         {
+            if (!IsFlightStartedAndNotEnded(flightState.FlightPhase) || flightState.CurrentFlightData == null)
+            {
+                return;
+            }
+
+            // Fuel only burns once the flight is under way, so a rise of more than 10 kg between
+            // two samples is fuel added.
+            if (flightData.FuelWeight - flightState.CurrentFlightData.FuelWeight > 10)
+            {
+                flightState.Events.Enqueue(this.CreateFuelIncreaseFlightEvent(flightState, flightState.CurrentFlightData.FuelWeight, flightData.FuelWeight));
+            }
         }
 
         private void DetectSlewMode(FlightState flightState, FlightData flightData)
