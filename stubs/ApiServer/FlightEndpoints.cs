@@ -167,7 +167,7 @@ public static class FlightEndpoints
                     ArrivalName = store.Airport(p.Arrival).Name,
                     AircraftName = store.Aircraft.First(a => a.Id == p.Booking.AircraftId).Name,
                     AircraftRegistration = store.Aircraft.First(a => a.Id == p.Booking.AircraftId).Registration,
-                    FlightTime = $"{(int)p.FlightTime.TotalHours}:{p.FlightTime.Minutes:D2}",
+                    FlightTime = $"{(int)p.FlightTime.TotalHours}:{p.FlightTime.Minutes:D2}:{p.FlightTime.Seconds:D2}",
                     LandingRate = p.LandingRate,
                     SubmittedAt = p.SubmittedAt,
                     Comment = p.Comment,

@@ -17,29 +17,13 @@ public class BookingTests : IAsyncLifetime
 
     public async Task DisposeAsync() => await _server.DisposeAsync();
 
-    /// <summary>Signs the seeded pilot in for Northwind Airways and books NWA101 EGLL-EDDF with a dispatch.</summary>
-    private static async Task<IApplicationService> BookFromTimetable(IServiceProvider services)
-    {
-        var application = services.GetRequiredService<IApplicationService>();
-        await application.Login("pilot@example.org", "pilot123");
-        await application.SwitchAirlineAsync(1);
-
-        var timetable = services.GetRequiredService<ITimetableService>();
-        var flight = (await timetable.GetFlightsAsync(1))!.Flights.Single(f => f.Callsign == "NWA101");
-        var booking = await timetable.BookFlightAsync(1, flight.Id, flight.EligibleAircraft[0].Id);
-        application.SelectPilot((await timetable.GetPilotAsync(1))!);
-        await application.DispatchAndAcceptAsync(new DispatchRequestDto { AirlineId = 1, BookingId = booking!.Booking!.Id, Network = "VATSIM" });
-        await application.RefreshBooking();
-        return application;
-    }
-
     [Fact]
     public async Task PilotBooksAFlightFromTheTimetableAndCannotBookASecond()
     {
         using var services = TestHost.CreateServices(_apiUrl);
         var timetable = services.GetRequiredService<ITimetableService>();
 
-        var application = await BookFromTimetable(services);
+        var application = await TestHost.BookNwa101(services);
 
         Assert.Equal(ApplicationState.ReadyToStart, application.ApplicationState);
         Assert.Equal("EGLL", application.Flight!.Departure.Ident);
@@ -54,7 +38,7 @@ public class BookingTests : IAsyncLifetime
     public async Task PilotChangesTheGatePrefilesAndCancelsThenBooksAgain()
     {
         using var services = TestHost.CreateServices(_apiUrl);
-        var application = await BookFromTimetable(services);
+        var application = await TestHost.BookNwa101(services);
         var bookings = services.GetRequiredService<IBookingService>();
         var flight = application.Flight!;
 
@@ -83,7 +67,7 @@ public class BookingTests : IAsyncLifetime
     public async Task EditDispatchRefusesAnOverweightPayloadAndReturnsToBookingsOnUpdate()
     {
         using var context = TestHost.CreateContext(_apiUrl);
-        var application = await BookFromTimetable(context.Services);
+        var application = await TestHost.BookNwa101(context.Services);
         var cut = context.Render<EditDispatch>();
 
         cut.FindAll("input[type=number]")[1].Change("300");
