@@ -10,7 +10,7 @@ public static class ApiServerApp
     private const string Base = "/api/v1/";
 
     /// <summary>
-    /// --port (default 5090) and --application-key (default the program's key).
+    /// --port (default 5090), --application-key and --reverb-app-key (default the program's keys).
     /// </summary>
     public static WebApplication Build(string[] args)
     {
@@ -107,6 +107,7 @@ public static class ApiServerApp
 
         BookingEndpoints.Map(app, store);
         FlightEndpoints.Map(app, store);
+        ChatEndpoints.Map(app, store, builder.Configuration["reverb-app-key"] ?? ChatEndpoints.DefaultReverbAppKey);
         return app;
     }
 

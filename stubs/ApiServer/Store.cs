@@ -198,6 +198,7 @@ public class Store
     public List<BookingRec> Bookings { get; } = [];
     public List<PirepRec> Pireps { get; } = [];
     public List<OfferRec> Offers { get; } = [];
+    public List<(int AirlineId, ChatMessageDto Message)> ChatMessages { get; } = [];
 
     private int _nextId = 1000;
 

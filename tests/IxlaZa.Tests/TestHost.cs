@@ -53,7 +53,9 @@ public static class TestHost
 
     private static void PointAt(IServiceProvider services, string? apiUrl)
     {
-        services.GetRequiredService<ISettingsService>().ApiUrlOverride = apiUrl;
+        var settings = services.GetRequiredService<ISettingsService>();
+        settings.ApiUrlOverride = apiUrl;
+        settings.ReverbHostOverride = apiUrl == null ? null : new Uri(new Uri(apiUrl), "/").ToString().Replace("http", "ws");
     }
 
     /// <summary>

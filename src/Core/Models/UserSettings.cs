@@ -18,6 +18,7 @@ public class UserSettings
     public int? WindowPositionTop { get; set; }
     public bool DevMode { get; set; }
     public string? ApiUrlOverride { get; set; }
+    public string? ReverbHostOverride { get; set; }
     public bool TopMost { get; set; }
     public bool MinimizeMessageSeen { get; set; }
     /// <summary>

@@ -23,6 +23,11 @@ public interface ISettingsService
 
     string ReverbHost { get; }
 
+    /// <summary>
+    /// Like ApiUrlOverride: read and written only in debug builds.
+    /// </summary>
+    string? ReverbHostOverride { get; set; }
+
     string UpdateCheckUrl { get; }
 
     Theme GetTheme();

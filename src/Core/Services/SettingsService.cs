@@ -86,7 +86,24 @@ public class SettingsService : ISettingsService
 
     public string ReverbAppKey => "YOUR_REVERB_APP_KEY";
 
-    public string ReverbHost => "ws.service.example";
+    /// <summary>
+    /// Like the API URL, a debug build honours the override in the settings file.
+    /// </summary>
+    public string ReverbHost => BuildConfig.IsDebug && !string.IsNullOrWhiteSpace(userSettings.ReverbHostOverride)
+        ? userSettings.ReverbHostOverride.Trim()
+        : "ws.service.example";
+
+    public string? ReverbHostOverride
+    {
+        get => BuildConfig.IsDebug ? userSettings.ReverbHostOverride : null;
+        set
+        {
+            if (BuildConfig.IsDebug)
+            {
+                userSettings.ReverbHostOverride = value;
+            }
+        }
+    }
 
     public string UpdateCheckUrl => "https://updates.service.example/connect";
 
