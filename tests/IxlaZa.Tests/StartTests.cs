@@ -106,11 +106,11 @@ public class StartTests
         var cut = context.Render<Features.Settings.Settings>();
 
         cut.Find("input[placeholder]").Change("http://127.0.0.1:5090/api/v1/");
-        cut.FindAll("input[type=checkbox]").Single(i => i.ParentElement!.TextContent.Contains("Chat messages")).Change(false);
+        cut.FindAll("input[type=checkbox]").Single(i => i.ParentElement!.TextContent.Contains("Take the route from SimBrief")).Change(false);
         cut.Find("button.btn--accent").Click();
 
         var restarted = new SettingsService();
-        Assert.False(restarted.ChatNotification);
+        Assert.False(restarted.SimBriefSyncRoute);
         Assert.Equal("http://127.0.0.1:5090/api/v1/", restarted.ApiUrl);
     }
 }
