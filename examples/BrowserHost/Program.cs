@@ -5,6 +5,9 @@ using IxlaZa.BrowserHost;
 using IxlaZa.Core.Services;
 
 log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository());
+// The program plays its notification sounds from Sounds/ in the working folder, as the Windows
+// program runs in its own folder.
+Directory.SetCurrentDirectory(AppContext.BaseDirectory);
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);

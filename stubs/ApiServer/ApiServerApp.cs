@@ -23,6 +23,13 @@ public static class ApiServerApp
 
         var app = builder.Build();
         var store = app.Services.GetRequiredService<Store>();
+        app.Lifetime.ApplicationStarted.Register(() => store.BaseUrl = app.Urls.First());
+
+        // The airline's sound pack: the program's bundled announcements, served as the airline's.
+        app.MapGet("/soundpacks/{name}.wav", (string name) =>
+            Path.Combine(AppContext.BaseDirectory, "Sounds", "Announcements", Path.GetFileName(name) + ".wav") is var path && File.Exists(path)
+                ? Results.File(path, "audio/wav")
+                : Results.NotFound());
 
         app.MapPost(Base + "auth", (AuthRequestDto r) =>
         {
@@ -259,7 +266,19 @@ public static class ApiServerApp
             UpdatedAt = booking.UpdatedAt,
             DepartureAirport = ToBookingAirport(from),
             ArrivalAirport = ToBookingAirport(store.Airport(booking.To)),
-            Aircraft = ToAircraftDto(store, store.Aircraft.First(a => a.Id == booking.AircraftId))
+            Aircraft = ToAircraftDto(store, store.Aircraft.First(a => a.Id == booking.AircraftId)),
+            SoundPack = store.Airlines.First(a => a.Id == booking.AirlineId).HasSoundPack ? SoundPack(store) : null
+        };
+    }
+
+    private static BookingSoundPackDto SoundPack(Store store)
+    {
+        BookingSoundDto Sound(string name) => new() { File = $"{store.BaseUrl}/soundpacks/{name}.wav", Type = "fa" };
+        return new BookingSoundPackDto
+        {
+            Boarding = Sound("boarding"), Pushback = Sound("pushback"), Taxi = Sound("taxi"), Climb = Sound("climb"),
+            Cruise = Sound("cruise"), Descent = Sound("descent"), Approach = Sound("approach"), Landing = Sound("landing"),
+            Deboarding = Sound("unloading")
         };
     }
 

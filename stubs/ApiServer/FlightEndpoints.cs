@@ -108,7 +108,7 @@ public static class FlightEndpoints
                 Status = 200,
                 Message = "OK",
                 PirepId = pirep.Id,
-                PirepUrl = $"{app.Urls.First()}/pireps/{pirep.Id}",
+                PirepUrl = $"{store.BaseUrl}/pireps/{pirep.Id}",
                 ContinuationOffer = offer == null ? null : ToOfferDto(store, offer)
             });
         });
@@ -171,7 +171,7 @@ public static class FlightEndpoints
                     LandingRate = p.LandingRate,
                     SubmittedAt = p.SubmittedAt,
                     Comment = p.Comment,
-                    PirepUrl = $"{app.Urls.First()}/pireps/{p.Id}",
+                    PirepUrl = $"{store.BaseUrl}/pireps/{p.Id}",
                     Log = p.Log
                 }).ToList()
         }));

@@ -5,7 +5,7 @@ using IxlaZa.Core.Models.Api;
 
 namespace IxlaZa.ApiServer;
 
-public record AirlineRec(int Id, string Name, string Username, string Prefix, string AccentColor, bool NavigraphLinked);
+public record AirlineRec(int Id, string Name, string Username, string Prefix, string AccentColor, bool NavigraphLinked, bool HasSoundPack);
 
 public record StandRec(int Id, string Name, double Latitude, double Longitude);
 
@@ -109,10 +109,13 @@ public class Store
 
     public string ApplicationKey { get; init; } = DefaultApplicationKey;
 
+    /// <summary>Where the server answers, once it has started.</summary>
+    public string BaseUrl { get; set; } = "";
+
     public List<AirlineRec> Airlines { get; } =
     [
-        new(1, "Northwind Airways", "northwind", "NWA", "#1f6feb", true),
-        new(2, "Alpine Connect", "alpine", "ALC", "#d32f2f", false),
+        new(1, "Northwind Airways", "northwind", "NWA", "#1f6feb", true, true),
+        new(2, "Alpine Connect", "alpine", "ALC", "#d32f2f", false, false),
     ];
 
     public List<AirportRec> Airports { get; } =
