@@ -8,43 +8,25 @@ using IxlaZa.XPlane;
 
 namespace IxlaZa.Tests;
 
-public class FlightTests : IAsyncLifetime
+public class FlightTests : ProgramWithServer
 {
-    private Microsoft.AspNetCore.Builder.WebApplication _server = null!;
-    private ServiceProvider _services = null!;
-
-    public async Task InitializeAsync()
-    {
-        (_server, var apiUrl) = await TestHost.StartApiServer();
-        _services = TestHost.CreateServices(apiUrl);
-        _services.GetRequiredService<IFlightRecoveryService>().Clear();
-    }
-
-    public async Task DisposeAsync()
-    {
-        // Ends the flight, so the simulator loops that go on in the background save no checkpoint.
-        _services.GetRequiredService<IApplicationService>().CancelFlight();
-        await _services.DisposeAsync();
-        await _server.DisposeAsync();
-    }
-
     [Fact]
     public async Task BookedFlightStartsFromTheSimulatorWithTheBookedFuelAndReportsItsPosition()
     {
         using var xplane = new XPlaneStandIn(0);
         xplane.Set("sim/flightmodel/weight/m_fuel_total", "9000");
-        _services.GetRequiredService<ISettingsService>().XPlanePort = xplane.Port;
-        var application = await TestHost.BookNwa101(_services);
-        var simulator = _services.GetRequiredService<ISimulatorDataService>();
+        Services.GetRequiredService<ISettingsService>().XPlanePort = xplane.Port;
+        var application = await TestHost.BookNwa101(Services);
+        var simulator = Services.GetRequiredService<ISimulatorDataService>();
 
-        _services.StartIxlaZa();
+        Services.StartIxlaZa();
         await TestHost.Until(() => application.ApplicationState == ApplicationState.FlightStarted && simulator.FlightState.FlightPhase == FlightPhase.Boarding);
         Assert.Equal(3200, xplane.Value("sim/flightmodel/weight/m_fuel_total"));
 
         xplane.Set("sim/cockpit2/switches/door_open", "0");
         xplane.Set("sim/flightmodel/position/groundspeed", "1.5");
         await TestHost.Until(() => simulator.FlightState.FlightPhase == FlightPhase.Pushback);
-        var store = _server.Services.GetRequiredService<ApiServer.Store>();
+        var store = Server.Services.GetRequiredService<ApiServer.Store>();
         await TestHost.Until(() => store.Bookings.Single(b => b.Id == application.Flight!.Id).LastPosition?.Phase == 1);
         await TestHost.Until(() => simulator.FlightState.Events.Any(e => e is DepartureParkingFlightEvent { Stand: "A10" }));
     }
@@ -54,10 +36,10 @@ public class FlightTests : IAsyncLifetime
     {
         var port = new XPlaneStandIn(0);
         var xplanePort = port.Port;
-        _services.GetRequiredService<ISettingsService>().XPlanePort = xplanePort;
-        var application = await TestHost.BookNwa101(_services);
-        var simulator = _services.GetRequiredService<ISimulatorDataService>();
-        _services.StartIxlaZa();
+        Services.GetRequiredService<ISettingsService>().XPlanePort = xplanePort;
+        var application = await TestHost.BookNwa101(Services);
+        var simulator = Services.GetRequiredService<ISimulatorDataService>();
+        Services.StartIxlaZa();
         await TestHost.Until(() => application.ApplicationState == ApplicationState.FlightStarted);
 
         port.Dispose();
@@ -76,7 +58,7 @@ public class FlightTests : IAsyncLifetime
     public async Task XPlaneServiceReadsTheAircraftAndTelemetryAndWritesFuel()
     {
         using var xplane = new XPlaneStandIn(0);
-        var service = _services.GetRequiredService<IXPlaneService>();
+        var service = Services.GetRequiredService<IXPlaneService>();
 
         await service.Open("127.0.0.1", xplane.Port);
         xplane.Set("sim/flightmodel/position/groundspeed", "10");
@@ -102,8 +84,8 @@ public class FlightTests : IAsyncLifetime
     [Fact]
     public async Task FlightGoesThroughEveryPhaseFromStandToStand()
     {
-        var booking = (await TestHost.BookNwa101(_services)).Flight!;
-        var flight = new TestHost.Flight(_services.GetRequiredService<IFlightDataProcessingService>(), booking);
+        var booking = (await TestHost.BookNwa101(Services)).Flight!;
+        var flight = new TestHost.Flight(Services.GetRequiredService<IFlightDataProcessingService>(), booking);
 
         await flight.FlyTo(landing: (50.0365, 8.53), stand: (50.0495, 8.5710));
 

@@ -44,6 +44,15 @@ public class PirepTests : IAsyncLifetime
         return _context.Render<PirepReview>();
     }
 
+    /// <summary>NWA101 lands at LFPG instead of EDDF; filing it brings the offer to continue.</summary>
+    private async Task<IRenderedComponent<PirepReview>> FileDivertedFlight()
+    {
+        var cut = await FlyAndReview(LfpgRunway, LfpgStandE22);
+        Click(cut, "Submit PIREP");
+        cut.WaitForAssertion(() => Assert.Contains("Continue to EDDF?", cut.Markup), TimeSpan.FromSeconds(10));
+        return cut;
+    }
+
     private static void Click(IRenderedComponent<PirepReview> cut, string text) =>
         cut.FindAll("button").First(b => b.TextContent.Contains(text)).Click();
 
@@ -74,9 +83,7 @@ public class PirepTests : IAsyncLifetime
     [Fact]
     public async Task DivertedFlightIsOfferedTheContinuationWhichAcceptingBooks()
     {
-        var cut = await FlyAndReview(LfpgRunway, LfpgStandE22);
-        Click(cut, "Submit PIREP");
-        cut.WaitForAssertion(() => Assert.Contains("Continue to EDDF?", cut.Markup), TimeSpan.FromSeconds(10));
+        var cut = await FileDivertedFlight();
 
         Click(cut, "Yes, continue");
 
@@ -92,9 +99,7 @@ public class PirepTests : IAsyncLifetime
     [Fact]
     public async Task DecliningTheContinuationClearsTheOffer()
     {
-        var cut = await FlyAndReview(LfpgRunway, LfpgStandE22);
-        Click(cut, "Submit PIREP");
-        cut.WaitForAssertion(() => Assert.Contains("Continue to EDDF?", cut.Markup), TimeSpan.FromSeconds(10));
+        var cut = await FileDivertedFlight();
 
         Click(cut, "No, I'm done");
 

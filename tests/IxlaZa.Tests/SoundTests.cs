@@ -10,39 +10,27 @@ using IxlaZa.XPlane;
 
 namespace IxlaZa.Tests;
 
-public class SoundTests : IAsyncLifetime
+public class SoundTests : ProgramWithServer
 {
     /// <summary>ALSA's null device: the one playback device on a machine without a sound card.</summary>
     private const string DiscardDevice = "Discard all samples (playback) or generate zero samples (capture)";
 
-    private Microsoft.AspNetCore.Builder.WebApplication _server = null!;
-    private ServiceProvider _services = null!;
-
-    public async Task InitializeAsync()
+    public override async Task InitializeAsync()
     {
-        (_server, var apiUrl) = await TestHost.StartApiServer();
-        _services = TestHost.CreateServices(apiUrl);
-        _services.GetRequiredService<IFlightRecoveryService>().Clear();
-        _services.GetRequiredService<ISettingsService>().PlaybackDevice = DiscardDevice;
-    }
-
-    public async Task DisposeAsync()
-    {
-        _services.GetRequiredService<IApplicationService>().CancelFlight();
-        await _services.DisposeAsync();
-        await _server.DisposeAsync();
+        await base.InitializeAsync();
+        Services.GetRequiredService<ISettingsService>().PlaybackDevice = DiscardDevice;
     }
 
     [Fact]
     public async Task NotificationPlaysItsSoundToTheEndOnTheChosenDevice()
     {
-        var sound = _services.GetRequiredService<ISoundService>();
+        var sound = Services.GetRequiredService<ISoundService>();
         var states = new List<SoundEventArgs>();
         sound.StateChanged += (_, e) => states.Add(e);
-        _services.StartIxlaZa();
+        Services.StartIxlaZa();
         await TestHost.Until(() => sound.GetDevice()?.Name == DiscardDevice);
 
-        _services.GetRequiredService<NotificationService>().Push("Chat", "Hello");
+        Services.GetRequiredService<NotificationService>().Push("Chat", "Hello");
 
         // Playing, then ended by itself.
         await TestHost.Until(() => states.Count >= 2 && !states[^1].IsPlaying && states[^2].IsPlaying);
@@ -57,13 +45,13 @@ public class SoundTests : IAsyncLifetime
     {
         var log = new MemoryAppender();
         BasicConfigurator.Configure(LogManager.GetRepository(), log);
-        var settings = _services.GetRequiredService<ISettingsService>();
+        var settings = Services.GetRequiredService<ISettingsService>();
         settings.AnnouncementMode = mode;
         var custom = Directory.CreateTempSubdirectory().FullName;
         settings.CustomSoundPackPath = custom;
         using var xplane = new XPlaneStandIn(0);
         settings.XPlanePort = xplane.Port;
-        var application = await TestHost.BookNwa101(_services);
+        var application = await TestHost.BookNwa101(Services);
         if (mode == AnnouncementMode.CustomFirst)
         {
             var pack = Directory.CreateDirectory(Path.Combine(custom, "1 - Northwind Airways", "Northwind crew")).FullName;
@@ -71,7 +59,7 @@ public class SoundTests : IAsyncLifetime
             settings.SetSoundPack(application.Pilot!.Airline, "Northwind crew");
         }
 
-        _services.StartIxlaZa();
+        Services.StartIxlaZa();
 
         var played = () => log.GetEvents().Select(e => e.RenderedMessage).FirstOrDefault(m => m?.Contains("Phase=Boarding") == true);
         await TestHost.Until(() => played() != null);

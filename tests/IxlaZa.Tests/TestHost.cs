@@ -180,3 +180,28 @@ public static class TestHost
         Assert.True(condition());
     }
 }
+
+/// <summary>
+/// A test with the web API stand-in and one instance of the program pointed at it. No flight is
+/// left to recover, before or after.
+/// </summary>
+public abstract class ProgramWithServer : IAsyncLifetime
+{
+    protected Microsoft.AspNetCore.Builder.WebApplication Server { get; private set; } = null!;
+    protected ServiceProvider Services { get; private set; } = null!;
+
+    public virtual async Task InitializeAsync()
+    {
+        (Server, var apiUrl) = await TestHost.StartApiServer();
+        Services = TestHost.CreateServices(apiUrl);
+        Services.GetRequiredService<IFlightRecoveryService>().Clear();
+    }
+
+    public async Task DisposeAsync()
+    {
+        // Ends the flight, so the simulator loops that go on in the background save no checkpoint.
+        Services.GetRequiredService<IApplicationService>().CancelFlight();
+        await Services.DisposeAsync();
+        await Server.DisposeAsync();
+    }
+}
