@@ -167,19 +167,7 @@ public static class ApiServerApp
                 NavigraphLinked = airline.NavigraphLinked,
                 LogoUrlLight = "",
                 LogoUrlDark = "",
-                Booking = booking == null ? null : new AirlineBookingDto
-                {
-                    Id = booking.Id,
-                    Callsign = booking.Callsign,
-                    FlightNumber = booking.FlightNumber,
-                    AircraftType = store.Aircraft.First(a => a.Id == booking.AircraftId).FleetCode,
-                    DepartureAirportIcao = booking.From,
-                    DepartureAirportIata = store.Airport(booking.From).Iata,
-                    DepartureAirportName = store.Airport(booking.From).Name,
-                    ArrivalAirportIcao = booking.To,
-                    ArrivalAirportIata = store.Airport(booking.To).Iata,
-                    ArrivalAirportName = store.Airport(booking.To).Name
-                }
+                Booking = booking == null ? null : ToAirlineBookingDto(store, booking)
             };
         }).ToList();
 
@@ -200,6 +188,25 @@ public static class ApiServerApp
                 RegisteredAt = m.RegisteredAt,
                 VaStaff = false
             }).ToList()
+        };
+    }
+
+    private static AirlineBookingDto ToAirlineBookingDto(Store store, BookingRec booking)
+    {
+        var from = store.Airport(booking.From);
+        var to = store.Airport(booking.To);
+        return new AirlineBookingDto
+        {
+            Id = booking.Id,
+            Callsign = booking.Callsign,
+            FlightNumber = booking.FlightNumber,
+            AircraftType = store.AircraftOf(booking).FleetCode,
+            DepartureAirportIcao = from.Icao,
+            DepartureAirportIata = from.Iata,
+            DepartureAirportName = from.Name,
+            ArrivalAirportIcao = to.Icao,
+            ArrivalAirportIata = to.Iata,
+            ArrivalAirportName = to.Name
         };
     }
 
@@ -266,7 +273,7 @@ public static class ApiServerApp
             UpdatedAt = booking.UpdatedAt,
             DepartureAirport = ToBookingAirport(from),
             ArrivalAirport = ToBookingAirport(store.Airport(booking.To)),
-            Aircraft = ToAircraftDto(store, store.Aircraft.First(a => a.Id == booking.AircraftId)),
+            Aircraft = ToAircraftDto(store, store.AircraftOf(booking)),
             SoundPack = store.Airlines.First(a => a.Id == booking.AirlineId).HasSoundPack ? SoundPack(store) : null
         };
     }

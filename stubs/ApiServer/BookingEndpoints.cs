@@ -96,7 +96,7 @@ public static class BookingEndpoints
             if (store.ActiveBooking(user.Id, r.AirlineId) is not { } booking || booking.Id != r.BookingId)
                 return Fail(404, "INVALID_BOOKING");
 
-            var aircraft = store.Aircraft.First(a => a.Id == booking.AircraftId);
+            var aircraft = store.AircraftOf(booking);
             var zeroFuelWeight = aircraft.Oew + (r.Passengers ?? 0) * PassengerKg + (r.HoldLuggagePax ?? 0) * BagKg + (r.Cargo ?? 0);
             if (zeroFuelWeight > aircraft.Mzfw)
                 return Fail(422, "DISPATCH_FAILED", $"zero fuel weight {zeroFuelWeight:0} kg exceeds the MZFW of {aircraft.Mzfw:0} kg");

@@ -86,7 +86,7 @@ public static class FlightEndpoints
             booking.Status = "completed";
 
             // The aircraft stays where it landed.
-            var aircraft = store.Aircraft.First(a => a.Id == booking.AircraftId);
+            var aircraft = store.AircraftOf(booking);
             aircraft.LastDeparture = booking.From;
             aircraft.LastArrival = landedAt;
             aircraft.LocationIcao = landedAt;
@@ -165,8 +165,8 @@ public static class FlightEndpoints
                     DepartureName = store.Airport(p.Booking.From).Name,
                     ArrivalIcao = p.Arrival,
                     ArrivalName = store.Airport(p.Arrival).Name,
-                    AircraftName = store.Aircraft.First(a => a.Id == p.Booking.AircraftId).Name,
-                    AircraftRegistration = store.Aircraft.First(a => a.Id == p.Booking.AircraftId).Registration,
+                    AircraftName = store.AircraftOf(p.Booking).Name,
+                    AircraftRegistration = store.AircraftOf(p.Booking).Registration,
                     FlightTime = $"{(int)p.FlightTime.TotalHours}:{p.FlightTime.Minutes:D2}:{p.FlightTime.Seconds:D2}",
                     LandingRate = p.LandingRate,
                     SubmittedAt = p.SubmittedAt,
@@ -199,7 +199,7 @@ public static class FlightEndpoints
                         FlightNumber = b.FlightNumber,
                         Operator = new LiveMapOperatorDto { Name = airline.Name },
                         PilotName = store.Users.First(u => u.Id == b.UserId).Name,
-                        AircraftType = store.Aircraft.First(a => a.Id == b.AircraftId).FleetCode,
+                        AircraftType = store.AircraftOf(b).FleetCode,
                         DepartureIcao = b.From,
                         ArrivalIcao = b.To,
                         Latitude = position.Latitude,

@@ -251,6 +251,8 @@ public class Store
 
     public AirportRec Airport(string icao) => Airports.First(a => a.Icao == icao);
 
+    public AircraftRec AircraftOf(BookingRec booking) => Aircraft.First(a => a.Id == booking.AircraftId);
+
     public AirportRec? NearestAirport(double latitude, double longitude, double withinNm) =>
         Airports.Select(a => (Airport: a, Distance: GreatCircleCalculator.GetDistance(latitude, longitude, a.Latitude, a.Longitude)))
             .Where(a => a.Distance <= withinNm)
