@@ -64,7 +64,7 @@ public class BookingTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task EditDispatchRefusesAnOverweightPayloadAndReturnsToBookingsOnUpdate()
+    public async Task EditDispatchRefusesAnOverweightPayloadAndSendsTheChangedDepartureTime()
     {
         using var context = TestHost.CreateContext(_apiUrl);
         var application = await TestHost.BookNwa101(context.Services);
@@ -77,10 +77,12 @@ public class BookingTests : IAsyncLifetime
 
         cut.FindAll("input[type=number]")[1].Change("150");
         cut.FindAll("input[type=number]")[3].Change("4200");
+        cut.Find("input[type=datetime-local]").Change("2026-12-15T09:05:00");
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update Dispatch").Click();
 
         cut.WaitForAssertion(() => Assert.Equal(AppPage.Bookings, context.Services.GetRequiredService<NavigationService>().CurrentPage), TimeSpan.FromSeconds(10));
         Assert.Equal(150, application.Flight!.Passengers);
         Assert.Equal(4200, application.Flight.Cargo);
+        Assert.Equal(new DateTime(2026, 12, 15, 9, 5, 0, DateTimeKind.Utc), application.Flight.DepartureTime);
     }
 }

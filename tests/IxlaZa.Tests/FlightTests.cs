@@ -22,6 +22,7 @@ public class FlightTests : ProgramWithServer
         Services.StartIxlaZa();
         await TestHost.Until(() => application.ApplicationState == ApplicationState.FlightStarted && simulator.FlightState.FlightPhase == FlightPhase.Boarding);
         Assert.Equal(3200, xplane.Value("sim/flightmodel/weight/m_fuel_total"));
+        Assert.InRange(simulator.FlightState.DistanceToDestination!.Value, 352, 355);
 
         xplane.Set("sim/cockpit2/switches/door_open", "0");
         xplane.Set("sim/flightmodel/position/groundspeed", "1.5");

@@ -29,9 +29,9 @@ public static class GreatCircleCalculator
         // Asin of the square root gives the central angle in radians; a rounding error pushing a
         // just above 1 would make this NaN.
         double c = 2 * Math.Asin(Math.Sqrt(a));
-        // Earth's diameter in km times the angle gives km, then 0.539956803 converts to nautical
-        // miles; e.g. c = 0.01 gives about 127.42 km, about 68.8 nm.
-        return 12742.017542830119 * c * 0.539956803;
+        // Earth's mean radius in km times the angle gives km, then 0.539956803 converts to nautical
+        // miles; e.g. c = 0.01 gives about 63.71 km, about 34.4 nm.
+        return 6371.0088 * c * 0.539956803;
     }
 
     /// <summary>

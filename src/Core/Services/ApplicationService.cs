@@ -480,6 +480,7 @@ public class ApplicationService : IApplicationService
         userService.ClearCredentials();
         sentryService.ConfigureScope((User)null, (Pilot)null);
         SetUser(null);
+        chatService.DisconnectAsync();
         ApiConnectionChanged?.Invoke(this, new ApiConnectionEventArgs(ApiConnectionStatus.NotConnected));
         ChangeApplicationState();
     }

@@ -202,7 +202,7 @@ public class DashboardService
             Username = username,
             PirepCount = pilotResponse.Stats.Pireps,
             TotalTime = totalTime,
-            TotalPoints = 0,
+            TotalPoints = pilotResponse.Stats.TotalPoints,
             MemberSince = pilotResponse.MemberSince,
             Rank = rank,
             HonoraryRank = honoraryRank,

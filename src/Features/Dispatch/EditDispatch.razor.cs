@@ -127,11 +127,11 @@ namespace IxlaZa.Features.Dispatch
 
             try
             {
-                // The input holds the value as "yyyy-MM-ddTHH:mm" with no zone, and the label says
-                // UTC, so the parsed value is tagged UTC without shifting it. An empty or
-                // malformed value sends a null departure time instead of failing.
+                // The input holds the value as "yyyy-MM-ddTHH:mm", or with seconds once changed, with
+                // no zone, and the label says UTC, so the parsed value is tagged UTC without shifting
+                // it. An empty or malformed value sends a null departure time instead of failing.
                 DateTime? departureUtc = DateTime.TryParseExact(
-                    _departureTime, "yyyy-MM-ddTHH:mm", CultureInfo.InvariantCulture,
+                    _departureTime, ["yyyy-MM-ddTHH:mm", "yyyy-MM-ddTHH:mm:ss"], CultureInfo.InvariantCulture,
                     DateTimeStyles.None, out var parsed)
                     ? DateTime.SpecifyKind(parsed, DateTimeKind.Utc)
                     : null;

@@ -43,7 +43,7 @@
             if (!state) return;
             let m = state.markers[id];
             if (!m) {
-                const marker = L.marker([lat, lng], { title: aircraftType || (isOwn ? "You" : id) }).addTo(state.map);
+                const marker = L.marker([lat, lng], { title: aircraftType || (isOwn ? "You" : id), icon: planeIcon(heading || 0, isOwn, state.selected === id) }).addTo(state.map);
                 marker.on("click", () => state.callback && state.callback.invokeMethodAsync("OnMarkerClicked", id));
                 m = state.markers[id] = { marker: marker };
             }
