@@ -32,6 +32,20 @@ public class StartTests
     }
 
     [Fact]
+    public void ShippedLogConfigurationWritesTheLogWhereTheProgramPointsIt()
+    {
+        var logFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "logs", "ixlaza.log");
+        var repository = log4net.LogManager.CreateRepository(Guid.NewGuid().ToString("N"));
+        log4net.GlobalContext.Properties["LogFilePath"] = logFile;
+        log4net.Config.XmlConfigurator.Configure(repository, new FileInfo(Path.Combine(AppContext.BaseDirectory, "Config", "log4net.config")));
+
+        log4net.LogManager.GetLogger(repository.Name, typeof(ApplicationService)).Debug("Logging initialized");
+        repository.Shutdown();
+
+        Assert.Contains("DEBUG IxlaZa.Core.Services.ApplicationService - Logging initialized", File.ReadAllText(logFile));
+    }
+
+    [Fact]
     public void SigningInWithNoServerReachableShowsTheConnectionError()
     {
         using var context = TestHost.CreateContext();
