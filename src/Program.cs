@@ -92,17 +92,24 @@ namespace IxlaZa
             ApplicationConfiguration.Initialize();
 
             Log.Info("Starting bellaVia Connect application");
-            // The splash is shown and pumped by hand because no message loop runs yet; blocking on
-            // the async check keeps the STA thread here until it is done.
+            // The splash is shown and pumped by hand because no message loop runs yet. The form
+            // installs the UI synchronization context, so the check's awaits resume on this thread:
+            // it pumps messages until the check is done instead of blocking on it.
             using (var updateWindow = new StartupUpdateForm())
             {
                 updateWindow.Show();
                 updateWindow.Update();
                 Application.DoEvents();
 
+                var updateCheck = RunStartupUpdateCheckAsync(updateWindow);
+                while (!updateCheck.Wait(15))
+                {
+                    Application.DoEvents();
+                }
+
                 // True means an update was applied and a restart requested, so the main form must
                 // not open.
-                if (RunStartupUpdateCheckAsync(updateWindow).GetAwaiter().GetResult())
+                if (updateCheck.Result)
                 {
                     return;
                 }

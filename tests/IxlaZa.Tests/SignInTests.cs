@@ -34,11 +34,14 @@ public class SignInTests
         var application = context.Services.GetRequiredService<IApplicationService>();
         Assert.Equal("Alpine Connect", application.Pilot!.Airline.Name);
         Assert.NotNull(context.Services.GetRequiredService<IUserService>().GetCredentials());
+        var chat = context.Services.GetRequiredService<IChatService>();
+        await TestHost.Until(() => chat.ConnectionState == ChatConnectionState.Connected);
 
         cut.Find("button[title='Sign out']").Click();
         Assert.Equal(AppPage.Login, context.Services.GetRequiredService<NavigationService>().CurrentPage);
         Assert.Equal(ApplicationState.LoggedOut, application.ApplicationState);
         Assert.Null(context.Services.GetRequiredService<IUserService>().GetCredentials());
+        await TestHost.Until(() => chat.ConnectionState == ChatConnectionState.Disconnected);
     }
 
     [Fact]

@@ -29,9 +29,10 @@ namespace IxlaZa.Core.Services
 
             // Strip leading path if present
             var idx = aircraftFile.IndexOf("simobjects/airplanes/", StringComparison.InvariantCulture);
-            // A match at index 0 is left as is, so only a prefix before the marker is stripped.
+            // The marker and anything before it are stripped, so a relative path starting with the
+            // marker gives the same key as a full one:
             // "Community/pkg/SimObjects/Airplanes/a320/aircraft.cfg" becomes "a320/aircraft.cfg".
-            if (idx > 0)
+            if (idx >= 0)
             {
                 var start = idx + "simobjects/airplanes/".Length;
                 // When the path ends right at the marker there is nothing after it, so the

@@ -67,7 +67,9 @@ namespace IxlaZa.Core.Services
             using var timer = new PeriodicTimer(TimeSpan.FromSeconds(5));
             while (await timer.WaitForNextTickAsync().ConfigureAwait(false))
             {
-                DoWork();
+                // The queue and the played flags are shared with the state handler, which runs on
+                // the thread that changed the state.
+                lock (announcementEvents) DoWork();
             }
         }
 
@@ -95,7 +97,7 @@ namespace IxlaZa.Core.Services
                 return;
             }
 
-            ResetAnnouncements();
+            lock (announcementEvents) ResetAnnouncements();
         }
 
         private void ResetAnnouncements()

@@ -280,6 +280,7 @@ public class ApiClientV1 : IApiClientV1
         where TReq : RequestDto
         where TResp : ResponseDto
     {
+        var requestToken = userToken;
         try
         {
             return await DoRequest<TReq, TResp>(requestUri, requestDto);
@@ -288,8 +289,9 @@ public class ApiClientV1 : IApiClientV1
         {
             Log.Info("Token expired for " + requestDto.GetType().Name + ", trying to renew");
             // Clearing the token first lets the loop use a non-null token as its only success
-            // signal; a failed renewal leaves IsAuthenticated false.
-            userToken = null;
+            // signal; a failed renewal leaves IsAuthenticated false. Only the refused token is
+            // cleared: a concurrent request may already have renewed it.
+            Interlocked.CompareExchange(ref userToken, null, requestToken);
             // Up to 5 login attempts with 10 second waits between them, at most about 40 seconds
             // of waiting plus request time.
             int tries = 5;

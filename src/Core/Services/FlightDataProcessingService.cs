@@ -518,8 +518,7 @@ namespace IxlaZa.Core.Services
             flightState.Events.Enqueue(this.CreateSystemFlightEvent(flightState));
             flightState.Events.Enqueue(this.CreateSimulatorFlightEvent(flightState, flightData));
 
-            // The normal aircraft detector skips the Boarding phase, so the aircraft is recorded
-            // here once at boarding.
+            // The aircraft is recorded here once at boarding, in the sample that begins it.
             this.DetectAircraftChange(flightState, flightData);
 
             // Rounding to 5 places before converting to decimal stops floating-point noise such as
@@ -1384,7 +1383,8 @@ namespace IxlaZa.Core.Services
 
         private void DetectAircraftChange(FlightState flightState, FlightData flightData)
         {
-            if (!IsFlightStartedAndNotEnded(flightState.FlightPhase))
+            // Boarding counts too, so the aircraft is recorded when boarding begins.
+            if (!IsFlightStartedAndNotEnded(flightState.FlightPhase) && flightState.FlightPhase != FlightPhase.Boarding)
             {
                 return;
             }

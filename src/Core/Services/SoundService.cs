@@ -250,6 +250,9 @@ namespace IxlaZa.Core.Services
                     .Select(d => (DeviceInfo?)d)
                     .FirstOrDefault(d => string.Equals(d?.Name, playbackDeviceName, System.StringComparison.Ordinal));
 
+                // A repeated Init replaces the device, so the one opened before is released first.
+                playbackDevice?.Stop();
+                playbackDevice?.Dispose();
                 playbackDevice = audioEngine.InitializePlaybackDevice(targetDeviceInfo, audioFormat.Value);
                 // Volume arrives as 0–100 and the mixer takes a 0–1 scale, e.g. 75 becomes 0.75.
                 playbackDevice.MasterMixer.Volume = volume / 100f;
@@ -295,8 +298,11 @@ namespace IxlaZa.Core.Services
             {
                 StopAndDisposeOldStreams();
                 // The file stream is handed to the provider, which disposes it when the sound ends
-                // or is stopped.
-                ISoundDataProvider provider = new StreamDataProvider(audioEngine, audioFormat.Value, File.OpenRead(path));
+                // or is stopped; a file the provider refuses is closed here.
+                var stream = File.OpenRead(path);
+                ISoundDataProvider provider;
+                try { provider = new StreamDataProvider(audioEngine, audioFormat.Value, stream); }
+                catch { stream.Dispose(); throw; }
                 PlaySound(provider);
             }
             catch (System.Exception ex)
@@ -429,11 +435,13 @@ namespace IxlaZa.Core.Services
             // Also covers players already removed by a stop; TryRemove then fails and nothing is
             // disposed twice.
             playbackDevice?.MasterMixer.RemoveComponent(player);
+            // Idle is reported only for a player still tracked: a stopped one was replaced, and the
+            // stop already reported it.
             if (soundDataProviders.TryRemove(player, out ISoundDataProvider? provider) && provider != null)
             {
                 provider.Dispose();
+                RaiseStateChanged(isPlaying: false, isPaused: false);
             }
-            RaiseStateChanged(isPlaying: false, isPaused: false);
         }
 
         private void QueueSetDevice(PlaybackDevice device)
