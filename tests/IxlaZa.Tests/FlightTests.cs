@@ -64,7 +64,8 @@ public class FlightTests : ProgramWithServer
         await service.Open("127.0.0.1", xplane.Port);
         xplane.Set("sim/flightmodel/position/groundspeed", "10");
         xplane.Set("sim/flightmodel/engine/ENGN_running[1]", "1");
-        await Task.Delay(300);
+        // Engines are sent twice a second.
+        await Task.Delay(1200);
         service.ProcessData();
         var data = service.GetData();
         service.SetFuelKg(4100);
@@ -80,6 +81,22 @@ public class FlightTests : ProgramWithServer
         Assert.Equal(271, data.HeadingMagnetic, 1);
         Assert.Equal([false, true], data.EngineRunning);
         Assert.True(data.IsOnGround);
+
+        // An add-on aircraft still loaded when the program connects again reads its own flap
+        // handle through the new connection.
+        xplane.Set("sim/aircraft/view/acf_relative_path", "X-Aviation/CL650/CL650.acf");
+        await service.Open("127.0.0.1", xplane.Port);
+        await Task.Delay(1500);
+        service.ProcessData();
+        service.Close();
+        await service.Open("127.0.0.1", xplane.Port);
+        xplane.Set("CL650/pedestal/flaps_value", "3");
+        await TestHost.Until(() =>
+        {
+            service.ProcessData();
+            return service.GetData().Flaps == 3;
+        });
+        service.Close();
     }
 
     [Fact]

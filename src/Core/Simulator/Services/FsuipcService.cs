@@ -79,7 +79,7 @@ public class FsuipcService(ISentryService sentryService, IFsuipcSimConnectAircra
     private readonly Offset<short> magVarOffset = new(0x02A0);
 
     // Simulator state
-    private readonly Offset<short> menuFlagOffset = new(0x3365);
+    private readonly Offset<byte> menuFlagOffset = new(0x3365);
     private readonly Offset<short> pauseOffset = new(0x0264);
     private readonly Offset<short> slewOffset = new(0x05DC);
     private readonly Offset<ushort> simRateOffset = new(0x0C1A);

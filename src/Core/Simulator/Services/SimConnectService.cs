@@ -92,10 +92,13 @@ public class SimConnectService : ISimConnectService
         }
         catch (COMException ex)
         {
+            // A session opened before the failure is closed, so a retry starts clean.
+            DisconnectInternal();
             throw new SimulatorNotConnectedException("Unable to open SimConnect session.", ex);
         }
         catch (Exception ex)
         {
+            DisconnectInternal();
             throw new SimulatorException("Unexpected SimConnect initialization error.", ex);
         }
     }

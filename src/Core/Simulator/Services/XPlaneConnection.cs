@@ -1,5 +1,6 @@
 namespace IxlaZa.Core.Simulator.Services;
 
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -29,9 +30,10 @@ internal class XPlaneConnection : IDisposable
 
     /// <summary>
     /// Keyed by sender index. A string dataref is stored once per character, so several keys can
-    /// point to the same object.
+    /// point to the same object. Concurrent, because the receive task reads it while callers
+    /// register and deregister.
     /// </summary>
-    private readonly Dictionary<int, IXPlaneDataRef> subscribedDataRefs;
+    private readonly IDictionary<int, IXPlaneDataRef> subscribedDataRefs;
 
     public DateTime? LastMessageTime { get; private set; }
 
@@ -46,7 +48,7 @@ internal class XPlaneConnection : IDisposable
         this.udpReceiver.ExclusiveAddressUse = false;
         this.dataRefIndex = 1;
 
-        this.subscribedDataRefs = [];
+        this.subscribedDataRefs = new ConcurrentDictionary<int, IXPlaneDataRef>();
     }
 
     public async Task ConnectAsync(string ip, int port)
@@ -74,7 +76,8 @@ internal class XPlaneConnection : IDisposable
             // The probe waits only 50 ms. A timeout counts as success.
             source.CancelAfter(50);
             _ = await this.udpReceiver.ReceiveAsync(source.Token);
-            // If no exception is thrown here, the response comes from the wrong port, pointing to another instance using that port
+            // A response means the wrong port: another program is using it.
+            throw new SimulatorNotConnectedException("Another program answered on the X-Plane port");
         }
         catch (OperationCanceledException)
         {

@@ -28,13 +28,15 @@ public class XPlaneDiscoveryService : IXPlaneDiscoveryService
 
         //Listen to all ints
         var any = new IPEndPoint(IPAddress.Any, 49707);
-        this.udpClient = new UdpClient();
+        var udpClient = new UdpClient();
         // Lets this client share the beacon port with other listeners on the same machine.
-        this.udpClient.ExclusiveAddressUse = false;
-        this.udpClient.Client.Bind(any);
+        udpClient.ExclusiveAddressUse = false;
+        udpClient.Client.Bind(any);
 
         //Subscribe
-        this.udpClient.JoinMulticastGroup(IPAddress.Parse("239.255.1.1"));
+        udpClient.JoinMulticastGroup(IPAddress.Parse("239.255.1.1"));
+        // Kept only once bound and subscribed, so a failed Start can be tried again.
+        this.udpClient = udpClient;
 
         //Receive
         this.receiveCancellationTokenSource = new CancellationTokenSource();

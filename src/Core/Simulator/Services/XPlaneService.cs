@@ -441,6 +441,10 @@ public class XPlaneService : IXPlaneService, ISimulatorInterface
         // throws the timeout exception.
         this.connection?.Dispose();
         this.connection = null;
+        // The refs of the closed connection are gone, so the next one detects the aircraft afresh.
+        this.currentAircraftPath = null;
+        this.currentAircraftAddon = Aircraft.Default;
+        this.cl650FlapsValueDataRef = null;
     }
 
     /// <summary>
