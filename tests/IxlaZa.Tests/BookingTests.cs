@@ -1,3 +1,4 @@
+using System.Globalization;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using IxlaZa.Core.Models.Api;
@@ -5,6 +6,7 @@ using IxlaZa.Core.Models.Enums;
 using IxlaZa.Core.Navigation;
 using IxlaZa.Core.Services;
 using IxlaZa.Features.Dispatch;
+using IxlaZa.Features.Timetable;
 
 namespace IxlaZa.Tests;
 
@@ -32,6 +34,27 @@ public class BookingTests : IAsyncLifetime
         Assert.NotNull(application.Flight.DispatchId);
         var second = await Assert.ThrowsAsync<ApiException>(() => timetable.BookFlightAsync(1, 3, 2));
         Assert.Equal(ApiRequestError.ActiveBookingExists, second.RequestError);
+    }
+
+    [Fact]
+    public async Task TimetableShowsAFailedLoadWithTryAgainAndReloadsForTheNextSignIn()
+    {
+        using var context = TestHost.CreateContext(_apiUrl);
+        var application = context.Services.GetRequiredService<IApplicationService>();
+        await application.Login("pilot@example.org", "pilot123");
+        await _server.DisposeAsync();
+
+        var cut = context.Render<Timetable>();
+        cut.WaitForAssertion(() => Assert.Contains("Could not connect to the server.", cut.Markup), TimeSpan.FromSeconds(10));
+        Assert.DoesNotContain("No airline memberships", cut.Markup);
+
+        (_server, _) = await TestHost.StartApiServer(new Uri(_apiUrl).Port);
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Try Again").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Frankfurt am Main", cut.Markup), TimeSpan.FromSeconds(10));
+
+        await cut.InvokeAsync(() => application.Login("copilot@example.org", "copilot123"));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Loading timetable", cut.Markup), TimeSpan.FromSeconds(10));
+        Assert.Contains("Frankfurt am Main", cut.Markup);
     }
 
     [Fact]
@@ -66,6 +89,8 @@ public class BookingTests : IAsyncLifetime
     [Fact]
     public async Task EditDispatchRefusesAnOverweightPayloadAndSendsTheChangedDepartureTime()
     {
+        // A pilot whose calendar is not the Gregorian one.
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
         using var context = TestHost.CreateContext(_apiUrl);
         var application = await TestHost.BookNwa101(context.Services);
         var cut = context.Render<EditDispatch>();
@@ -77,12 +102,16 @@ public class BookingTests : IAsyncLifetime
 
         cut.FindAll("input[type=number]")[1].Change("150");
         cut.FindAll("input[type=number]")[3].Change("4200");
-        cut.Find("input[type=datetime-local]").Change("2026-12-15T09:05:00");
+        var booked = application.Flight!.DepartureTime;
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update Dispatch").Click();
 
         cut.WaitForAssertion(() => Assert.Equal(AppPage.Bookings, context.Services.GetRequiredService<NavigationService>().CurrentPage), TimeSpan.FromSeconds(10));
         Assert.Equal(150, application.Flight!.Passengers);
         Assert.Equal(4200, application.Flight.Cargo);
-        Assert.Equal(new DateTime(2026, 12, 15, 9, 5, 0, DateTimeKind.Utc), application.Flight.DepartureTime);
+        Assert.Equal(booked, application.Flight.DepartureTime);
+
+        cut.Find("input[type=datetime-local]").Change("2026-12-15T09:05:00");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update Dispatch").Click();
+        cut.WaitForAssertion(() => Assert.Equal(new DateTime(2026, 12, 15, 9, 5, 0, DateTimeKind.Utc), application.Flight!.DepartureTime), TimeSpan.FromSeconds(10));
     }
 }

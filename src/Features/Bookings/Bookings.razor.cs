@@ -247,8 +247,11 @@ public partial class Bookings : ComponentBase, IDisposable
     private async Task HandleStartFlight()
     {
         // The booking is refreshed before starting, so the flight starts from the server's current
-        // data and not from an older copy held here.
-        await ApplicationService.RefreshBooking();
+        // data and not from an older copy held here. A failed refresh is shown and starts nothing.
+        _refreshError = null;
+        try { await ApplicationService.RefreshBooking(); }
+        catch (ApiException exception) { _refreshError = exception.Message; return; }
+        catch { _refreshError = "Failed to refresh booking. Please try again."; return; }
 
         ApplicationService.StartFlight();
     }
@@ -338,9 +341,9 @@ public partial class Bookings : ComponentBase, IDisposable
             _logRows =
             [
                 .. events
-                    .SelectMany(evt => FlightEventConverter.ConvertEvent(evt)
-                        .Select(dto => (Time: dto.TimestampIso.ToString("HH:mm:ss"), dto.Message)))
-                    .OrderByDescending(r => r.Time)
+                    .SelectMany(evt => FlightEventConverter.ConvertEvent(evt))
+                    .OrderByDescending(dto => dto.TimestampIso)
+                    .Select(dto => (Time: dto.TimestampIso.ToString("HH:mm:ss"), dto.Message))
             ];
         }
         // Simulator data arrives off the render thread, so the re-render is marshalled through

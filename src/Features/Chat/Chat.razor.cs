@@ -100,21 +100,23 @@ public partial class Chat
         // Render the loading indicator before awaiting the history call.
         await InvokeAsync(StateHasChanged);
 
+        // A load that finishes after the pilot has switched rooms again leaves the list and the
+        // loading indicator to the active room's load.
         try
         {
             var history = await ChatService.LoadHistoryAsync(room, airlineId);
-            _messages = history.ToList();
+            if (room == _activeRoom) _messages = history.ToList();
         }
         catch (Exception ex)
         {
             Log.Warn($"Failed to load chat history for room '{room}'", ex);
-            _messages = new List<ChatMessageDto>();
+            if (room == _activeRoom) _messages = new List<ChatMessageDto>();
         }
         finally
         {
             // Runs on success and failure alike, so the loading indicator never stays on.
             // Scrolling comes after the render so the new items exist.
-            _isLoadingHistory = false;
+            if (room == _activeRoom) _isLoadingHistory = false;
             await InvokeAsync(StateHasChanged);
             await ScrollToBottomAsync();
         }
@@ -159,19 +161,19 @@ public partial class Chat
 
     private void OnMessageReceived(ChatMessageDto message)
     {
-        // Live messages for other rooms are dropped; switching to a room reloads its history
-        // instead.
-        if (message.Room != _activeRoom) return;
-        // Both the history load and the live subscription can deliver the same message, and our
-        // own sends come back as live events, so a duplicate Id is skipped rather than shown
-        // twice.
-        if (_messages.Any(m => m.Id == message.Id)) return; // skip messages already shown
-        _messages.Add(message);
-        // Events may be raised off the renderer's context, so rendering and scrolling are
-        // marshalled through InvokeAsync; the task is discarded because this handler is
-        // synchronous.
+        // Events may be raised off the renderer's context, so the list is changed, rendered and
+        // scrolled through InvokeAsync, never while a render or a history load uses it; the task
+        // is discarded because this handler is synchronous.
         _ = InvokeAsync(async () =>
         {
+            // Live messages for other rooms are dropped; switching to a room reloads its history
+            // instead.
+            if (message.Room != _activeRoom) return;
+            // Both the history load and the live subscription can deliver the same message, and
+            // our own sends come back as live events, so a duplicate Id is skipped rather than
+            // shown twice.
+            if (_messages.Any(m => m.Id == message.Id)) return; // skip messages already shown
+            _messages.Add(message);
             StateHasChanged();
             await ScrollToBottomAsync();
         });

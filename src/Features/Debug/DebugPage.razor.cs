@@ -290,15 +290,18 @@ public class DebugPage : ComponentBase, IDisposable
 	}
 
 	/// <summary>
-	/// Raised by the simulator service, possibly off the render thread; only field writes happen
-	/// here, and the re-render is marshalled through InvokeAsync.
+	/// Raised by the simulator service, possibly off the render thread; the fields are written and
+	/// the page re-rendered through InvokeAsync, so they never race the telemetry poll.
 	/// </summary>
 	private void OnSimulatorStatusUpdated(object? sender, Core.Models.Events.SimulatorConnectionEventArgs e)
 	{
 		// A connection counts as live only when the event carries a simulator value; a null
 		// simulator is treated as disconnected and clears the telemetry fields.
-		ApplyConnectionState(e.FlightSimulator.HasValue, e.FlightSimulator, e.ConnectionType, e.ConnectorVersion, e.IsOutdated);
-		InvokeAsync(StateHasChanged);
+		InvokeAsync(() =>
+		{
+			ApplyConnectionState(e.FlightSimulator.HasValue, e.FlightSimulator, e.ConnectionType, e.ConnectorVersion, e.IsOutdated);
+			StateHasChanged();
+		});
 	}
 
 	private void ApplyConnectionState(bool isConnected, FlightSimulator? simulator, SimulatorConnectionType? connectionType, string? connectorVersion, bool isOutdatedConnector)

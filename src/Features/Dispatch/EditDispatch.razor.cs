@@ -62,7 +62,7 @@ namespace IxlaZa.Features.Dispatch
             // so the form and the page header show the same flight.
             var flight = ApplicationService.Flight ?? ApplicationService.Pilot?.Booking;
             _editNetwork = NetworkPicker.ToLocalValue(flight?.Network ?? DispatchNetwork.Offline);
-            _departureTime = flight?.DepartureTime?.ToString("yyyy-MM-ddTHH:mm") ?? "";
+            _departureTime = flight?.DepartureTime?.ToString("yyyy-MM-ddTHH:mm", CultureInfo.InvariantCulture) ?? "";
             _durationMinutes = flight?.EstimatedDurationMinutes;
             _route = flight?.Route ?? "";
             _altitude = flight?.Altitude?.ToString() ?? "";

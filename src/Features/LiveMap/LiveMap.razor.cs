@@ -242,10 +242,15 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
 
             foreach (var flight in response.Flights)
             {
-                // A flight with no position still appears in the list panel but gets no marker.
-                // Selecting it from the list then shows its details without panning.
-                if (flight.Latitude is null || flight.Longitude is null) continue;
+                // A flight with no position still appears in the list panel but gets no marker, and
+                // loses one an earlier poll placed. Selecting it from the list then shows its
+                // details without panning.
                 var id = $"pilot-{flight.BookingId}";
+                if (flight.Latitude is null || flight.Longitude is null)
+                {
+                    if (_markers.ContainsKey(id)) await RemoveAircraftMarker(id);
+                    continue;
+                }
                 // A missing heading draws the marker at 0 degrees.
                 await SetAircraftMarker(id, flight.Latitude.Value, flight.Longitude.Value,
                     flight.TrueHeading ?? 0, flight.AircraftType);

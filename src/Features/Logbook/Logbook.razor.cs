@@ -34,7 +34,8 @@ public partial class Logbook : ComponentBase, IDisposable
         // Render before the await so the spinner shows and Refresh is disabled while loading.
         StateHasChanged();
         var (entries, error) = await LogbookService.GetEntriesAsync(_pilot);
-        _entries = entries;
+        // A failed refresh keeps the entries already shown.
+        if (error == null) _entries = entries;
         _error   = error;
         _loading = false;
     }
@@ -47,7 +48,14 @@ public partial class Logbook : ComponentBase, IDisposable
     private void OnStateChanged(object? sender, ApplicationStateEventArgs e)
     {
         var newPilot = ApplicationService.Pilot;
-        // A null pilot keeps the previous one rather than clearing the page.
+        // A null pilot keeps the previous one rather than clearing the page; another pilot's
+        // entries are loaded.
+        if (newPilot != null && newPilot.Id != _pilot?.Id)
+        {
+            _pilot = newPilot;
+            InvokeAsync(async () => { await LoadEntriesAsync(); StateHasChanged(); });
+            return;
+        }
         if (newPilot != null) _pilot = newPilot;
         // The event may fire off the renderer's thread.
         InvokeAsync(StateHasChanged);

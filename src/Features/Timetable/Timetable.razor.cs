@@ -173,7 +173,7 @@ public class Timetable : ComponentBase, IDisposable
         {
             builder.AddMarkupContent(3, NotSignedInMarkup);
         }
-        else if (_airlines == null || _airlines.Count == 0)
+        else if ((_airlines == null || _airlines.Count == 0) && _error == null)
         {
             builder.AddMarkupContent(4, NoMembershipsMarkup);
         }
@@ -420,7 +420,8 @@ public class Timetable : ComponentBase, IDisposable
             builder.CloseElement();
             builder.OpenElement(8, "button");
             builder.AddAttribute(9, "class", "btn btn--accent");
-            builder.AddAttribute(10, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, LoadFlightsAsync));
+            // Without an airline it was the airline list that failed, so that is loaded again.
+            builder.AddAttribute(10, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => _selectedAirline is null ? LoadAirlinesAsync() : LoadFlightsAsync()));
             builder.AddContent(11, "Try Again");
             builder.CloseElement();
             builder.CloseElement();
@@ -999,6 +1000,7 @@ public class Timetable : ComponentBase, IDisposable
 
     private async Task LoadAirlinesAsync()
     {
+        _error = null;
         try
         {
             _airlines = await TimetableService.GetAirlinesAsync();
@@ -1021,7 +1023,9 @@ public class Timetable : ComponentBase, IDisposable
         }
         catch
         {
+            // Shown as a failed load with Try Again, not as an account without memberships.
             _airlines = new List<Airline>();
+            _error = "Could not connect to the server.";
             StateHasChanged();
         }
     }
@@ -1075,10 +1079,10 @@ public class Timetable : ComponentBase, IDisposable
         }
         finally
         {
-            // Only _loading is reset here. The method never calls StateHasChanged after loading,
-            // so the new list appears through the caller's own render, for example after an event
-            // handler completes.
+            // Rendered here, because a load started by the user-changed event has no caller that
+            // renders after it.
             _loading = false;
+            StateHasChanged();
         }
     }
 
@@ -1336,6 +1340,7 @@ public class Timetable : ComponentBase, IDisposable
         // Setting the flag before loading means the new session's first flight list gets the start
         // preference applied.
         _applyStartOnLoad = true; // fresh session → re-apply the departure-airport start preference
+        _selectedAirlineId = 0; // the new user's own airline is preferred, not the one picked before
         await LoadAirlinesAsync();
     }
 
