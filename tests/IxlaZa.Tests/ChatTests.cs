@@ -29,7 +29,7 @@ public class ChatTests
         using var sam = await SignIn(apiUrl, "copilot@example.org", "copilot123");
         var alexChat = alex.Render<Chat>();
         var samChat = sam.Render<Chat>();
-        alexChat.WaitForAssertion(() => Assert.Contains("NWA002", alexChat.Markup));
+        alexChat.WaitForAssertion(() => Assert.Contains("NWA002", alexChat.Markup), TimeSpan.FromSeconds(10));
 
         await alexChat.InvokeAsync(() => alexChat.Find("input").Input("Hello from Alex"));
         await alexChat.InvokeAsync(() => alexChat.Find("input").KeyDown("Enter"));

@@ -74,7 +74,7 @@ public class PirepTests : IAsyncLifetime
         var logbook = _context.Render<Logbook>();
         logbook.WaitForAssertion(() => Assert.Contains("NWA101", logbook.Markup), TimeSpan.FromSeconds(10));
         logbook.Find(".lb-row").Click();
-        Assert.Contains("Arrived at stand A20", logbook.Markup);
+        logbook.WaitForAssertion(() => Assert.Contains("Arrived at stand A20", logbook.Markup));
         var again = await Assert.ThrowsAsync<ApiException>(() => _context.Services.GetRequiredService<IApiClientV1>()
             .PilotReport(new PilotReportRequestDto { AirlineId = 1, BookingId = pirep.Booking.Id, Log = [], Comment = "" }));
         Assert.Equal(ApiRequestError.BookingAlreadyHasPirep, again.RequestError);

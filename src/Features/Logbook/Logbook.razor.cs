@@ -49,8 +49,8 @@ public partial class Logbook : ComponentBase, IDisposable
     {
         var newPilot = ApplicationService.Pilot;
         // A null pilot keeps the previous one rather than clearing the page; another pilot's
-        // entries are loaded.
-        if (newPilot != null && newPilot.Id != _pilot?.Id)
+        // entries are loaded (a pilot is the user's membership of one airline).
+        if (newPilot != null && (newPilot.Id, newPilot.Airline.Id) != (_pilot?.Id, _pilot?.Airline.Id))
         {
             _pilot = newPilot;
             InvokeAsync(async () => { await LoadEntriesAsync(); StateHasChanged(); });
