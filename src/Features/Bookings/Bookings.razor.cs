@@ -248,10 +248,8 @@ public partial class Bookings : ComponentBase, IDisposable
     {
         // The booking is refreshed before starting, so the flight starts from the server's current
         // data and not from an older copy held here. A failed refresh is shown and starts nothing.
-        _refreshError = null;
-        try { await ApplicationService.RefreshBooking(); }
-        catch (ApiException exception) { _refreshError = exception.Message; return; }
-        catch { _refreshError = "Failed to refresh booking. Please try again."; return; }
+        await HandleRefreshBooking();
+        if (_refreshError != null) return;
 
         ApplicationService.StartFlight();
     }
