@@ -46,6 +46,9 @@ public static class ChatEndpoints
         app.UseWebSockets();
         // The sockets subscribed to a channel, per server.
         var members = new ConcurrentDictionary<Member, byte>();
+        // Joins and leaves one at a time, so a pilot's socket leaving while another of theirs joins
+        // can't send "removed" after "added".
+        var presence = new SemaphoreSlim(1, 1);
 
         PostForAirline<ChatHistoryRequestDto>(app, store, "chat/history", r => r.AirlineId, (r, _, _) =>
             Results.Json(new ChatHistoryResponseDto
@@ -115,14 +118,14 @@ public static class ChatEndpoints
                                 await member.Send("pusher:error", null, Json(new { code = 4009, message = "Subscription not authorised" }));
                                 break;
                             }
-                            await Join(members, member);
+                            await Change(presence, () => Join(members, member));
                             break;
                     }
                 }
             }
             finally
             {
-                if (members.ContainsKey(member)) await Leave(members, member);
+                if (members.ContainsKey(member)) await Change(presence, () => Leave(members, member));
             }
         });
     }
@@ -154,6 +157,19 @@ public static class ChatEndpoints
     };
 
     private static string Channel(int airlineId) => $"presence-airline.{airlineId}";
+
+    private static async Task Change(SemaphoreSlim presence, Func<Task> change)
+    {
+        await presence.WaitAsync();
+        try
+        {
+            await change();
+        }
+        finally
+        {
+            presence.Release();
+        }
+    }
 
     private static async Task Join(ConcurrentDictionary<Member, byte> members, Member member)
     {
