@@ -48,9 +48,9 @@ public partial class Logbook : ComponentBase, IDisposable
     private void OnStateChanged(object? sender, ApplicationStateEventArgs e)
     {
         var newPilot = ApplicationService.Pilot;
-        // A null pilot keeps the previous one rather than clearing the page; another pilot's
-        // entries are loaded (a pilot is the user's membership of one airline).
-        if (newPilot != null && (newPilot.Id, newPilot.Airline.Id) != (_pilot?.Id, _pilot?.Airline.Id))
+        // A null pilot keeps the previous one rather than clearing the page; a pilot of another
+        // airline has its own logbook, which is loaded.
+        if (newPilot != null && newPilot.Airline.Id != _pilot?.Airline.Id)
         {
             _pilot = newPilot;
             InvokeAsync(async () => { await LoadEntriesAsync(); StateHasChanged(); });
