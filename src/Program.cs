@@ -232,12 +232,12 @@ namespace IxlaZa
         /// </summary>
         private static void StartProcess(string name, string? arguments = null, bool waitForCompletion = false, int waitTimeout = -1)
         {
-            var process_info = new ProcessStartInfo(name, arguments ?? string.Empty)
+            var processInfo = new ProcessStartInfo(name, arguments ?? string.Empty)
             {
                 UseShellExecute = true
             };
 #pragma warning disable CA1416 // Validate platform compatibility
-            using var process = Process.Start(process_info);
+            using var process = Process.Start(processInfo);
             if (process is not null && waitForCompletion)
             {
                 process.WaitForExit(waitTimeout);

@@ -2,18 +2,18 @@ using IxlaZa.Core.Models;
 
 namespace IxlaZa.Core.Helpers;
 /// <summary>
-/// Keeps flight data samples no older than the max window, measured against the newest timestamp
-/// added; samples are assumed to arrive in increasing timestamp order.
+/// Keeps flight data samples no older than the max window, measured against the newest flight time
+/// added; samples are assumed to arrive in increasing flight-time order.
 /// </summary>
 public class SlidingWindowFlightData
 {
     private readonly TimeSpan _maxWindowSize;
-    private readonly LinkedList<(TimeSpan timestamp, DateTime realTime, FlightData value)> _values;
+    private readonly LinkedList<(TimeSpan FlightTime, DateTime Timestamp, FlightData FlightData)> _values;
 
     public SlidingWindowFlightData(TimeSpan maxWindowSize)
     {
         _maxWindowSize = maxWindowSize;
-        _values = new LinkedList<(TimeSpan timestamp, DateTime realTime, FlightData value)>();
+        _values = new LinkedList<(TimeSpan FlightTime, DateTime Timestamp, FlightData FlightData)>();
     }
 
     public void Clear()
@@ -21,23 +21,23 @@ public class SlidingWindowFlightData
         _values.Clear();
     }
 
-    public void Add(TimeSpan timestamp, DateTime realTime, FlightData value)
+    public void Add(TimeSpan flightTime, DateTime timestamp, FlightData flightData)
     {
         // Add the new data point
-        _values.AddLast((timestamp, realTime, value));
+        _values.AddLast((flightTime, timestamp, flightData));
 
         // Remove outdated values
-        RemoveOldValues(timestamp);
+        RemoveOldValues(flightTime);
     }
 
     /// <summary>
-    /// Trims from the front only, so out-of-order timestamps can leave older samples behind later
+    /// Trims from the front only, so out-of-order flight times can leave older samples behind later
     /// ones.
     /// </summary>
     private void RemoveOldValues(TimeSpan currentTime)
     {
         // Remove values older than the window size
-        while (_values.Count > 0 && (currentTime - _values.First!.Value.timestamp) > _maxWindowSize)
+        while (_values.Count > 0 && (currentTime - _values.First!.Value.FlightTime) > _maxWindowSize)
         {
             _values.RemoveFirst();
         }
@@ -47,7 +47,7 @@ public class SlidingWindowFlightData
     {
         // Returns the oldest sample within the requested span, or null when history does not yet
         // reach back that far.
-        return (GetValuesInWindow(timeAgo))?[0];
+        return GetValuesInWindow(timeAgo)?[0];
     }
 
     /// <summary>
@@ -58,11 +58,11 @@ public class SlidingWindowFlightData
     {
         if (_values.Count == 0) return null;
 
-        TimeSpan windowStart = _values.Last!.Value.timestamp - windowSize;
-        List<(TimeSpan timestamp, DateTime realTime, FlightData value)>? valuesInWindow =
-            _values.Where(v => v.timestamp >= windowStart).ToList();
+        TimeSpan windowStart = _values.Last!.Value.FlightTime - windowSize;
+        List<(TimeSpan FlightTime, DateTime Timestamp, FlightData FlightData)>? valuesInWindow =
+            _values.Where(v => v.FlightTime >= windowStart).ToList();
 
         // A window that starts exactly on the oldest sample counts as full.
-        return _values.First!.Value.timestamp > windowStart && !allowSmallerWindow ? null : valuesInWindow;
+        return _values.First!.Value.FlightTime > windowStart && !allowSmallerWindow ? null : valuesInWindow;
     }
 }

@@ -260,13 +260,11 @@ namespace IxlaZa.Core.Services
             if (airline != null
                 && (settingsService.AnnouncementMode == AnnouncementMode.Custom
                     || settingsService.AnnouncementMode == AnnouncementMode.AirlineFirst
-                    || settingsService.AnnouncementMode == AnnouncementMode.CustomFirst)
-                && airline is not null)
+                    || settingsService.AnnouncementMode == AnnouncementMode.CustomFirst))
             {
                 // A custom sound is looked up only in modes that can use it, and only when this
                 // airline has a pack configured.
                 var soundPack = settingsService.GetSoundPack(airline);
-                var soundPackPrefix = airline.Prefix;
 
                 if (!string.IsNullOrWhiteSpace(soundPack))
                 {
@@ -336,7 +334,7 @@ namespace IxlaZa.Core.Services
 
         private (string, bool, FlightPhase)? GetAnnouncement()
         {
-            if (!announcementEvents.TryPeek(out var item, out DateTime priority))
+            if (!announcementEvents.TryPeek(out _, out DateTime priority))
                 return null;
 
             // The priority is the time the item was queued, so items are normally already due.

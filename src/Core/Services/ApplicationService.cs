@@ -478,7 +478,7 @@ public class ApplicationService : IApplicationService
     {
         userService.Logout();
         userService.ClearCredentials();
-        sentryService.ConfigureScope((User)null, (Pilot)null);
+        sentryService.ConfigureScope(null, null);
         SetUser(null);
         chatService.DisconnectAsync();
         ApiConnectionChanged?.Invoke(this, new ApiConnectionEventArgs(ApiConnectionStatus.NotConnected));

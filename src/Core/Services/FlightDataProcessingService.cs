@@ -22,17 +22,17 @@ namespace IxlaZa.Core.Services
 
         private ITimeService timeService;
         private IVersionService versionService;
-        private IAddonService addonInfoService;
+        private IAddonService addonService;
         private ILocationService locationService;
         private readonly ConcurrentDictionary<ScheduledEventType, NearestAirportStand?> nearestAirportStandResponses;
         private const int MaxApproachSamples = 1200;
         private const double ApproachTraceStartAglFt = 3500;
 
-        public FlightDataProcessingService(ITimeService timeService, IVersionService versionService, IAddonService addonInfoService, ILocationService locationService)
+        public FlightDataProcessingService(ITimeService timeService, IVersionService versionService, IAddonService addonService, ILocationService locationService)
         {
             this.timeService = timeService;
             this.versionService = versionService;
-            this.addonInfoService = addonInfoService;
+            this.addonService = addonService;
             this.locationService = locationService;
             this.nearestAirportStandResponses = new ConcurrentDictionary<ScheduledEventType, NearestAirportStand?>();
         }
@@ -537,7 +537,7 @@ namespace IxlaZa.Core.Services
 
             if (flightData.Flaps > 0)
             {
-                flightState.Events.Enqueue(this.CreateFlapsFlightEvent(flightState, flightData.Flaps, this.addonInfoService.GetFlapsName(flightData.Flaps, flightData.Aircraft?.Addon), flightData.IsOnGround, GetAltitudeAboveGround(flightState, flightData), flightData.IndicatedAirspeed));
+                flightState.Events.Enqueue(this.CreateFlapsFlightEvent(flightState, flightData.Flaps, this.addonService.GetFlapsName(flightData.Flaps, flightData.Aircraft?.Addon), flightData.IsOnGround, GetAltitudeAboveGround(flightState, flightData), flightData.IndicatedAirspeed));
             }
         }
 
@@ -646,7 +646,7 @@ namespace IxlaZa.Core.Services
             flightState.TakeOffRotationMaxPitch = null;
 
             // add TaxiOverspeed events that occurred while aircraft was still on the ground
-            if (flightState.CurrentMaxTaxiOverspeed is { } currentMaxTaxiOverspeed)
+            if (flightState.CurrentMaxTaxiOverspeed is not null)
             {
                 // Overspeeds are normally reported with a 5 s delay. At takeoff any pending one is
                 // flushed at once and the peak is reset, so the takeoff roll itself is not counted
@@ -1246,7 +1246,7 @@ namespace IxlaZa.Core.Services
                 if (flightState is { FlightPhase: FlightPhase.Landing })
                 {
                     if (flightState.TouchDownPosition is not null && flightState.LandingTrueBearing is null &&
-                        GreatCircleCalculator.GetDistance(flightState.TouchDownPosition.Value.Latitude, flightState.TouchDownPosition.Value.Longitude, flightData.Latitude, flightData.Longitude) * 1852 is var distance and >= 200)
+                        GreatCircleCalculator.GetDistance(flightState.TouchDownPosition.Value.Latitude, flightState.TouchDownPosition.Value.Longitude, flightData.Latitude, flightData.Longitude) * 1852 >= 200)
                     {
                         flightState.LandingTrueBearing = GreatCircleCalculator.CalculateInitialBearing(
                             flightState.TouchDownPosition.Value.Latitude, flightState.TouchDownPosition.Value.Longitude,
@@ -1668,7 +1668,7 @@ namespace IxlaZa.Core.Services
                 Log.Warn($"Flap position {flightData.Flaps} higher than known flap detents ({flapPositions.Length})");
             }
 
-            var flapsEvent = this.CreateFlapsFlightEvent(flightState, flightData.Flaps, this.addonInfoService.GetFlapsName(flightData.Flaps, flightData.Aircraft?.Addon), flightData.IsOnGround, GetAltitudeAboveGround(flightState, flightData), flightData.IndicatedAirspeed);
+            var flapsEvent = this.CreateFlapsFlightEvent(flightState, flightData.Flaps, this.addonService.GetFlapsName(flightData.Flaps, flightData.Aircraft?.Addon), flightData.IsOnGround, GetAltitudeAboveGround(flightState, flightData), flightData.IndicatedAirspeed);
             if (flightData.IsOnGround)
             {
                 // on ground, hide flaps when XPlane slowly adjusts flaps during taxi

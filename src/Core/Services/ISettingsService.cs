@@ -68,7 +68,7 @@ public interface ISettingsService
 
     XPlaneConnectionType XPlaneConnectionType { get; set; }
 
-    bool UseXplaneMulticast { get; set; }
+    bool UseXPlaneMulticast { get; set; }
 
     string XPlaneHost { get; set; }
 

@@ -14,11 +14,4 @@ public interface IUserService
     void Logout();
     Task<User?> GetUser();
     Task<Pilot> SwitchAirlineAsync(int airlineId);
-
-    /// <summary>
-    /// Kept only as a forwarding default so existing callers of the old name still compile; it adds
-    /// no behaviour of its own.
-    /// </summary>
-    [System.Obsolete("Use StoreCredentials instead.")]
-    void StoreCredentilss(string email, string password) => StoreCredentials(email, password);
 }

@@ -176,7 +176,7 @@ public class SettingsService : ISettingsService
         get => userSettings.XPlaneConnectionType;
         set => userSettings.XPlaneConnectionType = value;
     }
-    public bool UseXplaneMulticast
+    public bool UseXPlaneMulticast
     {
         get => userSettings.UseXPlaneMulticast;
         set => userSettings.UseXPlaneMulticast = value;

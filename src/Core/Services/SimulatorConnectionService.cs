@@ -238,7 +238,7 @@ public class SimulatorConnectionService(
     {
         // Multicast discovery is only started here and reported as failure, so the FSUIPC rung
         // still runs on this pass.
-        if (settingsService.UseXplaneMulticast)
+        if (settingsService.UseXPlaneMulticast)
         {
             // Multicast discovery is started instead; it never blocks the
             // fallback waterfall.

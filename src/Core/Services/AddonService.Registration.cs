@@ -275,38 +275,38 @@ namespace IxlaZa.Core.Services
         /// </summary>
         private void LogSupportedAddons()
         {
-            var sections = new[]
+            var sections = new (string Name, Func<Addon, bool> Predicate, Func<Addon, string> Format)[]
             {
                 (
                     Name: "FS 2004",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulator2004)), Format: (Func<Addon, string>)(a => a.Name)),
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulator2004), Format: a => a.Name),
                 (
                     Name: "FS X",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulatorXRtm)),
-                    Format: (Func<Addon, string>)(a => a.Name)),
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulatorXRtm),
+                    Format: a => a.Name),
                 (
                     Name: "FS 2020",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulator2020)),
-                    Format: (Func<Addon, string>)(a => a.Name)),
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulator2020),
+                    Format: a => a.Name),
                 (
                     Name: "FS 2024",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulator2024)),
-                    Format: (Func<Addon, string>)(a => a.Name)),
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.MicrosoftFlightSimulator2024),
+                    Format: a => a.Name),
                 (
                     Name: "X-Plane 11",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.XPlane11)),
-                    Format: (Func<Addon, string>)(a => a.Name)),
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.XPlane11),
+                    Format: a => a.Name),
                 (
                     Name: "X-Plane 12",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.XPlane12)),
-                    Format: (Func<Addon, string>)(a => a.Name)),
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.XPlane12),
+                    Format: a => a.Name),
                 (
                     Name: "Prepar3D V4",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.Prepar3Dv4)), Format: (Func<Addon, string>)(a => a.Name)),
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.Prepar3Dv4), Format: a => a.Name),
                 (
                     Name: "Prepar3D V5",
-                    Predicate: (Func<Addon, bool>)(a => a.Simulators.Contains(FlightSimulator.Prepar3Dv5)),
-                    Format: (Func<Addon, string>)(a => a.Name))
+                    Predicate: a => a.Simulators.Contains(FlightSimulator.Prepar3Dv5),
+                    Format: a => a.Name)
             };
 
             var logMessage = new System.Text.StringBuilder();
