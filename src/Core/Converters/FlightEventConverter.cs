@@ -80,8 +80,8 @@ public class FlightEventConverter : IFlightEventConverter
     {
         return new List<LogDto>
         {
-            CreateLog($"bellaVia-Connect {flightEvent.IxlaZaVersion} {flightEvent.Timestamp:yyyy.MM.dd}", "date", flightEvent.Timestamp),
-            CreateLog($"OS: {flightEvent.OperatingSystem}", "operating_system", flightEvent.Timestamp)
+            CreateLog($"bellaVia-Connect {flightEvent.IxlaZaVersion} {flightEvent.Timestamp:yyyy.MM.dd}", EventLogTypes.Date, flightEvent.Timestamp),
+            CreateLog($"OS: {flightEvent.OperatingSystem}", EventLogTypes.OperatingSystem, flightEvent.Timestamp)
         };
     }
 
@@ -89,8 +89,8 @@ public class FlightEventConverter : IFlightEventConverter
     {
         return new List<LogDto>
         {
-            CreateLog($"Simulator Connection: {flightEvent.Connection}", "simulator_connection", flightEvent.Timestamp),
-            CreateLog($"Simulator: {flightEvent.Simulator}", "simulator", flightEvent.Timestamp)
+            CreateLog($"Simulator Connection: {flightEvent.Connection}", EventLogTypes.SimulatorConnection, flightEvent.Timestamp),
+            CreateLog($"Simulator: {flightEvent.Simulator}", EventLogTypes.Simulator, flightEvent.Timestamp)
         };
     }
 
@@ -103,7 +103,7 @@ public class FlightEventConverter : IFlightEventConverter
     {
         List<LogDto> logs = new List<LogDto>();
         string changedSuffix = flightEvent.IsChange ? " changed" : string.Empty;
-        string messageType = flightEvent.IsChange ? "aircraft_changed" : "aircraft";
+        string messageType = flightEvent.IsChange ? EventLogTypes.AircraftChanged : EventLogTypes.Aircraft;
         if (!string.IsNullOrWhiteSpace(flightEvent.AddonName))
         {
             logs.Add(CreateLog($"Addon{changedSuffix}: {flightEvent.AddonName.Trim()}", messageType, flightEvent.Timestamp));
@@ -124,7 +124,7 @@ public class FlightEventConverter : IFlightEventConverter
     }
 
     private List<LogDto> ConvertEvent(DepartureParkingFlightEvent flightEvent) =>
-        SingleLog($"Departing from stand {flightEvent.Stand}", "parking_departure", flightEvent.Timestamp);
+        SingleLog($"Departing from stand {flightEvent.Stand}", EventLogTypes.ParkingDeparture, flightEvent.Timestamp);
 
     /// <summary>
     /// The type tag follows the same flag as the message, so the two always agree.
@@ -134,7 +134,7 @@ public class FlightEventConverter : IFlightEventConverter
         string message = flightEvent.IsEngineOn
             ? $"Engine {flightEvent.EngineNumber} is on"
             : $"Engine {flightEvent.EngineNumber} is off";
-        string messageType = flightEvent.IsEngineOn ? "engine_on" : "engine_off";
+        string messageType = flightEvent.IsEngineOn ? EventLogTypes.EngineOn : EventLogTypes.EngineOff;
         return SingleLog(message, messageType, flightEvent.Timestamp);
     }
 
@@ -142,7 +142,7 @@ public class FlightEventConverter : IFlightEventConverter
     /// Math.Round uses banker's rounding, so 1234.5 kg prints as 1234 and 1235.5 kg prints as 1236.
     /// </summary>
     private List<LogDto> ConvertEvent(PushbackFlightEvent flightEvent) =>
-        SingleLog($"Pushing back with {Math.Round(flightEvent.FuelWeight)} kg of fuel", "pushback",
+        SingleLog($"Pushing back with {Math.Round(flightEvent.FuelWeight)} kg of fuel", EventLogTypes.Pushback,
             flightEvent.Timestamp);
 
     /// <summary>
@@ -167,18 +167,18 @@ public class FlightEventConverter : IFlightEventConverter
                 : $"Flaps set to position {flightEvent.FlapsPosition} at {Math.Round(flightEvent.GroundAltitude)} ft" +
                   $" at {Math.Round(flightEvent.IndicatedAirspeed)} kts";
         }
-        return SingleLog(message, "flaps", flightEvent.Timestamp);
+        return SingleLog(message, EventLogTypes.Flaps, flightEvent.Timestamp);
     }
 
     private List<LogDto> ConvertEvent(TaxiOutFlightEvent flightEvent) =>
-        SingleLog("Taxiing to runway", "taxi_out", flightEvent.Timestamp);
+        SingleLog("Taxiing to runway", EventLogTypes.TaxiOut, flightEvent.Timestamp);
 
     private List<LogDto> ConvertEvent(TaxiInFlightEvent flightEvent) =>
-        SingleLog("Taxiing to gate", "taxi_in", flightEvent.Timestamp);
+        SingleLog("Taxiing to gate", EventLogTypes.TaxiIn, flightEvent.Timestamp);
 
     private List<LogDto> ConvertEvent(TakeOffFlightEvent flightEvent) =>
         SingleLog($"Taking off, fuel: {Math.Round(flightEvent.FuelWeight)} kg, mass: {(int)Math.Round(flightEvent.TotalWeight)} kg",
-            "takeoff", flightEvent.Timestamp);
+            EventLogTypes.Takeoff, flightEvent.Timestamp);
 
     /// <summary>
     /// Pitch values keep one decimal and use the invariant culture, so 7.25 prints as "7.2" with a
@@ -193,7 +193,7 @@ public class FlightEventConverter : IFlightEventConverter
         string roll = FormatRoll((int)Math.Round(flightEvent.Roll), "degrees");
         string message = $"Lift-off, pitch: {pitch}, max pitch: {maxPitch}, roll: {roll}, " +
                          $"{Math.Round(flightEvent.IndicatedAirSpeed)} kts";
-        return SingleLog(message, "liftoff", flightEvent.Timestamp);
+        return SingleLog(message, EventLogTypes.LiftOff, flightEvent.Timestamp);
     }
 
     private List<LogDto> ConvertEvent(ClimbFlightEvent flightEvent)
@@ -201,7 +201,7 @@ public class FlightEventConverter : IFlightEventConverter
         string roll = FormatRoll((int)Math.Round(flightEvent.Roll), "degrees");
         string message = $"Climbing, pitch: {Math.Round(flightEvent.Pitch)}, roll: {roll}, " +
                          $"{Math.Round(flightEvent.IndicatedAirspeed)} kts";
-        return SingleLog(message, "climb", flightEvent.Timestamp);
+        return SingleLog(message, EventLogTypes.Climb, flightEvent.Timestamp);
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ public class FlightEventConverter : IFlightEventConverter
                 : $"Gear lever raised at {Math.Round(flightEvent.GroundAltitude)} ft" +
                   $" at {Math.Round(flightEvent.IndicatedAirSpeed)} kts";
         }
-        return SingleLog(message, "gear", flightEvent.Timestamp);
+        return SingleLog(message, EventLogTypes.Gear, flightEvent.Timestamp);
     }
 
     /// <summary>
@@ -237,7 +237,7 @@ public class FlightEventConverter : IFlightEventConverter
     {
         return SingleLog($"Cruising at {Math.Round(flightEvent.IndicatedAltitude / 100) * 100} ft," +
                          $" pitch: {Math.Round(flightEvent.Pitch)}, {Math.Round(flightEvent.IndicatedAirspeed)} kts",
-            "cruise", flightEvent.Timestamp);
+            EventLogTypes.Cruise, flightEvent.Timestamp);
     }
 
     /// <summary>
@@ -246,21 +246,21 @@ public class FlightEventConverter : IFlightEventConverter
     private List<LogDto> ConvertEvent(StepClimbFlightEvent flightEvent)
     {
         return SingleLog($"Stepped to {Math.Round(flightEvent.IndicatedAltitude / 100) * 100} ft, pitch: {Math.Round(flightEvent.Pitch)}," +
-                         $" {Math.Round(flightEvent.IndicatedAirspeed)} kts", "step_climb", flightEvent.Timestamp);
+                         $" {Math.Round(flightEvent.IndicatedAirspeed)} kts", EventLogTypes.StepClimb, flightEvent.Timestamp);
     }
 
     private List<LogDto> ConvertEvent(DescentFlightEvent flightEvent) =>
-        SingleLog("Descending", "descent", flightEvent.Timestamp);
+        SingleLog("Descending", EventLogTypes.Descent, flightEvent.Timestamp);
 
     private List<LogDto> ConvertEvent(ApproachFlightEvent flightEvent) =>
-        SingleLog("Approaching", "approach", flightEvent.Timestamp);
+        SingleLog("Approaching", EventLogTypes.Approach, flightEvent.Timestamp);
 
     private List<LogDto> ConvertEvent(FinalApproachFlightEvent flightEvent) =>
         SingleLog($"Final approach, {Math.Round(flightEvent.IndicatedAirspeed)} kts",
-            "final_approach", flightEvent.Timestamp);
+            EventLogTypes.FinalApproach, flightEvent.Timestamp);
 
     private List<LogDto> ConvertEvent(GoAroundFlightEvent flightEvent) =>
-        SingleLog("Going around", "go_around", flightEvent.Timestamp);
+        SingleLog("Going around", EventLogTypes.GoAround, flightEvent.Timestamp);
 
     /// <summary>
     /// LandingData must hold at least one item, because [^1] on an empty list throws. The summary
@@ -275,15 +275,15 @@ public class FlightEventConverter : IFlightEventConverter
         logs.Add(CreateLog($"Touched down at {Math.Round(lastItem.VerticalSpeed)} fpm / {Math.Round(lastItem.VerticalAcceleration, 2)}g, " +
                            $"gear lever: {(lastItem.IsGearDown ? "down" : "up")}, pitch: {Math.Round(lastItem.Pitch)}, " +
                            $"roll: {FormatRoll((int)Math.Round(lastItem.Roll), "degrees")}, {Math.Round(lastItem.IndicatedAirSpeed)} kts",
-            "touchdown", flightEvent.Timestamp));
+            EventLogTypes.Touchdown, flightEvent.Timestamp));
         logs.Add(CreateLog("Landing report (altitude, indicated airspeed, vertical speed, pitch, roll, gear, frames per second)",
-            "landing_report_title", flightEvent.Timestamp));
+            EventLogTypes.LandingReportTitle, flightEvent.Timestamp));
         foreach (LandingDataItem dataItem in landingData)
         {
             // Uses "°" instead of "degrees" so each report row stays compact. Frames per second is
             // cast to int after rounding.
             string message = $"{Math.Round(dataItem.GroundAltitude)} ft, {Math.Round(dataItem.IndicatedAirSpeed)} kts, {Math.Round(dataItem.VerticalSpeed)} fpm, {Math.Round(dataItem.Pitch)}°, {FormatRoll((int)Math.Round(dataItem.Roll), "°")}, {(dataItem.IsGearDown ? "down" : "up")}, {(int)Math.Round(dataItem.FramesPerSecond)} fps";
-            logs.Add(CreateLog(message, "landing_report_item", flightEvent.Timestamp));
+            logs.Add(CreateLog(message, EventLogTypes.LandingReportItem, flightEvent.Timestamp));
         }
         return logs;
     }
@@ -293,7 +293,7 @@ public class FlightEventConverter : IFlightEventConverter
         string message = $"Aircraft bounced, touched back down at {Math.Round(flightEvent.VerticalSpeed)} fpm / {Math.Round(flightEvent.VerticalAcceleration, 2)}g, " +
                          $"gear lever: {(flightEvent.IsGearDown ? "down" : "up")}, pitch: {Math.Round(flightEvent.Pitch)}, " +
                          $"roll: {FormatRoll((int)Math.Round(flightEvent.Roll), "degrees")}, {Math.Round(flightEvent.IndicatedAirspeed)} kts";
-        return SingleLog(message, "bounce", flightEvent.Timestamp);
+        return SingleLog(message, EventLogTypes.Bounce, flightEvent.Timestamp);
     }
 
     /// <summary>
@@ -309,11 +309,11 @@ public class FlightEventConverter : IFlightEventConverter
                 ? "an unlisted airport"
                 : flightEvent.DiversionAirport;
             logs.Add(CreateLog($"Diverted {Math.Round(flightEvent.DiversionDistance.Value)} nm from planned arrival to {divertedAirport}",
-                "diverted", flightEvent.Timestamp));
+                EventLogTypes.Diverted, flightEvent.Timestamp));
         }
         logs.Add(CreateLog($"Landed in {flightEvent.LandingDistanceFeet} ft," +
                            $" fuel: {Math.Round(flightEvent.FuelWeight)} kg, mass: {(int)Math.Round(flightEvent.TotalWeight)} kg",
-            "landed", flightEvent.Timestamp));
+            EventLogTypes.Landed, flightEvent.Timestamp));
         return logs;
     }
 
@@ -326,23 +326,20 @@ public class FlightEventConverter : IFlightEventConverter
         List<LogDto> logs = new List<LogDto>();
         if (!string.IsNullOrEmpty(flightEvent.Stand))
         {
-            logs.Add(CreateLog($"Arrived at stand {flightEvent.Stand}", "parking_arrival", flightEvent.Timestamp));
+            logs.Add(CreateLog($"Arrived at stand {flightEvent.Stand}", EventLogTypes.ParkingArrival, flightEvent.Timestamp));
         }
         // Duration is shown as hh:mm after rounding up to the next minute. For example, 1:42:10
         // shows as 01:43.
         TimeSpan roundedFlightDuration = RoundUpToMinute(flightEvent.FlightDuration);
         logs.Add(CreateLog($"Arrived, flight duration: {roundedFlightDuration.Hours:00}:{roundedFlightDuration.Minutes:00}," +
-                           $" fuel: {Math.Round(flightEvent.FuelWeight)} kg", "arrived", flightEvent.Timestamp));
-        logs.Add(CreateLog("The flight may now be ended", "flight_ended", flightEvent.Timestamp));
+                           $" fuel: {Math.Round(flightEvent.FuelWeight)} kg", EventLogTypes.Arrived, flightEvent.Timestamp));
+        logs.Add(CreateLog("The flight may now be ended", EventLogTypes.FlightEnded, flightEvent.Timestamp));
         return logs;
     }
 
-    /// <summary>
-    /// The comparison with true means a null flag reads as unpaused.
-    /// </summary>
     private List<LogDto> ConvertEvent(PauseFlightEvent flightEvent) =>
-        SingleLog(flightEvent.IsPaused == true ? "Sim paused" : "Sim unpaused",
-            flightEvent.IsPaused == true ? "pause" : "unpause",
+        SingleLog(flightEvent.IsPaused ? "Sim paused" : "Sim unpaused",
+            flightEvent.IsPaused ? EventLogTypes.Pause : EventLogTypes.Unpause,
             flightEvent.Timestamp);
 
     /// <summary>
@@ -354,24 +351,21 @@ public class FlightEventConverter : IFlightEventConverter
         string message = flightEvent.SimulationRate == 1
             ? "Simulation rate set to normal"
             : FormattableString.Invariant($"Simulation rate set to {flightEvent.SimulationRate:G}x");
-        string messageType = flightEvent.SimulationRate == 1 ? "sim_rate_normal" : "sim_rate";
+        string messageType = flightEvent.SimulationRate == 1 ? EventLogTypes.SimRateNormal : EventLogTypes.SimRate;
         return SingleLog(message, messageType, flightEvent.Timestamp);
     }
 
-    /// <summary>
-    /// A null IsSlewMode reads as "left".
-    /// </summary>
     private List<LogDto> ConvertEvent(SlewModeFlightEvent flightEvent) =>
-        SingleLog(flightEvent.IsSlewMode == true ? "Slew mode entered" : "Slew mode left",
-            flightEvent.IsSlewMode == true ? "slew_on" : "slew_off",
+        SingleLog(flightEvent.IsSlewMode ? "Slew mode entered" : "Slew mode left",
+            flightEvent.IsSlewMode ? EventLogTypes.SlewOn : EventLogTypes.SlewOff,
             flightEvent.Timestamp);
 
     private List<LogDto> ConvertEvent(CrashFlightEvent flightEvent) =>
-        SingleLog("Aircraft has crashed", "crashed", flightEvent.Timestamp);
+        SingleLog("Aircraft has crashed", EventLogTypes.Crashed, flightEvent.Timestamp);
 
     private List<LogDto> ConvertEvent(FuelIncreaseFlightEvent flightEvent) =>
         SingleLog($"Fuel quantity increased from {Math.Round(flightEvent.FuelWeightFrom)}" +
-                  $" to {Math.Round(flightEvent.FuelWeightTo)} kg", "fuel_increased", flightEvent.Timestamp);
+                  $" to {Math.Round(flightEvent.FuelWeightTo)} kg", EventLogTypes.FuelIncreased, flightEvent.Timestamp);
 
     /// <summary>
     /// When leaving an overspeed, the line reports the highest airspeed seen; when entering, it
@@ -382,7 +376,7 @@ public class FlightEventConverter : IFlightEventConverter
         string message = flightEvent.IsOverspeed
             ? "Overspeed entered"
             : $"Overspeed left after a maximum airspeed of {Math.Round(flightEvent.MaxSpeed)} kts";
-        string messageType = flightEvent.IsOverspeed ? "overspeed_entered" : "overspeed_left";
+        string messageType = flightEvent.IsOverspeed ? EventLogTypes.OverspeedEntered : EventLogTypes.OverspeedLeft;
         return SingleLog(message, messageType, flightEvent.Timestamp);
     }
 
@@ -394,31 +388,31 @@ public class FlightEventConverter : IFlightEventConverter
         string message = flightEvent.IsStall
             ? "Stalling"
             : $"Stall recovered after a minimum speed of {Math.Round(flightEvent.MinSpeed)} kts";
-        string messageType = flightEvent.IsStall ? "stall_entered" : "stall_left";
+        string messageType = flightEvent.IsStall ? EventLogTypes.StallEntered : EventLogTypes.StallLeft;
         return SingleLog(message, messageType, flightEvent.Timestamp);
     }
 
     private List<LogDto> ConvertEvent(RejectedTakeOffFlightEvent flightEvent) =>
         SingleLog("Rejected takeoff conditions met, returning to taxiing phase",
-            "rejected_takeoff", flightEvent.Timestamp);
+            EventLogTypes.RejectedTakeoff, flightEvent.Timestamp);
 
     /// <summary>
     /// When IsOverspeed is false, MaxGroundSpeed must have a value; otherwise .Value throws.
     /// </summary>
     private List<LogDto> ConvertEvent(TaxiOverspeedFlightEvent flightEvent)
     {
-        string message = flightEvent.IsOverspeed == false
+        string message = !flightEvent.IsOverspeed
             ? $"Taxi overspeed left after a maximum speed of {Math.Round(flightEvent.MaxGroundSpeed!.Value)} kts"
             : $"Taxi overspeed entered at {Math.Round(flightEvent.GroundSpeed)} kts";
-        string messageType = flightEvent.IsOverspeed == true ? "taxi_overspeed_entered" : "taxi_overspeed_left";
+        string messageType = flightEvent.IsOverspeed ? EventLogTypes.TaxiOverspeedEntered : EventLogTypes.TaxiOverspeedLeft;
         return SingleLog(message, messageType, flightEvent.Timestamp);
     }
 
     private List<LogDto> ConvertEvent(SimulatorConnectionFlightEvent flightEvent) =>
-        SingleLog(flightEvent.IsConnectionLost == true
+        SingleLog(flightEvent.IsConnectionLost
                 ? "Simulator connection lost"
                 : "Simulator connection reestablished",
-            flightEvent.IsConnectionLost == true ? "connection_lost" : "connection_reestablished",
+            flightEvent.IsConnectionLost ? EventLogTypes.ConnectionLost : EventLogTypes.ConnectionReestablished,
             flightEvent.Timestamp);
 
     /// <summary>
@@ -426,10 +420,10 @@ public class FlightEventConverter : IFlightEventConverter
     /// lines.
     /// </summary>
     private List<LogDto> ConvertEvent(ResumeFlightEvent flightEvent) =>
-        SingleLog(flightEvent.IsResumed == true
+        SingleLog(flightEvent.IsResumed
                 ? "Flight tracking resumed"
                 : "Flight tracking must be manually resumed after reconnect",
-            flightEvent.IsResumed == true ? "connection_reestablished" : "connection_lost",
+            flightEvent.IsResumed ? EventLogTypes.ConnectionReestablished : EventLogTypes.ConnectionLost,
             flightEvent.Timestamp);
 
     /// <summary>
@@ -488,12 +482,9 @@ public class FlightEventConverter : IFlightEventConverter
             flightEvent.Timestamp);
     }
 
-    /// <summary>
-    /// A null IsApuOn reads as shut down.
-    /// </summary>
     private List<LogDto> ConvertEvent(ApuFlightEvent flightEvent) =>
-        SingleLog(flightEvent.IsApuOn == true ? "APU started" : "APU shut down",
-            flightEvent.IsApuOn == true ? "apu_on" : "apu_off",
+        SingleLog(flightEvent.IsApuOn ? "APU started" : "APU shut down",
+            flightEvent.IsApuOn ? "apu_on" : "apu_off",
             flightEvent.Timestamp);
     
     /// <summary>

@@ -9,7 +9,7 @@ public class PilotReportConverter(IFlightEventConverter flightEventConverter) : 
 
     public PilotReportRequestDto ConvertPilotReportRequest(Pirep pirep)
     {
-        var request = new PilotReportRequestDto
+        return new PilotReportRequestDto
         {
             AirlineId = pirep.Airline.Id,
             BookingId = pirep.Booking.Id,
@@ -61,8 +61,6 @@ public class PilotReportConverter(IFlightEventConverter flightEventConverter) : 
                     : null
             }).ToList()
         };
-
-        return request;
     }
 
     public ContinuationOffer? ConvertContinuationOffer(ContinuationOfferDto? offer)

@@ -18,7 +18,7 @@ public class PositionReportConverter : IPositionReportConverter
 
         var flightData = flightState.CurrentFlightData;
 
-        var request = new PositionReportRequestDto
+        return new PositionReportRequestDto
         {
             AirlineId = airline.Id,
             BookingId = booking.Id,
@@ -41,8 +41,6 @@ public class PositionReportConverter : IPositionReportConverter
             MaxReverseThrustPct = flightState.CurrentMaxReverseThrustPct,
             MaxSpeedbrakePct = flightState.CurrentMaxSpeedbrakePct
         };
-
-        return request;
     }
 
     /// <summary>

@@ -136,7 +136,7 @@ namespace IxlaZa.Core.Models
         /// </summary>
         public (ScheduledEventType evt, List<FlightEvent>? flightEvents)? GetEvent()
         {
-            while (flightProcessingEvents.TryPeek(out PriorityQueueElement? element, out TimeSpan triggerTime))
+            while (flightProcessingEvents.TryPeek(out _, out TimeSpan triggerTime))
             {
                 // An event is due only once processing time has moved strictly past its trigger.
                 // While processing time is stopped, nothing new becomes due.
