@@ -69,7 +69,7 @@ namespace IxlaZa
             {
                 try
                 {
-                    simConnect.NotifyMesssage();
+                    simConnect.NotifyMessage();
                 }
                 catch (SimulatorException ex)
                 {

@@ -25,9 +25,9 @@ public class FsuipcSimConnectAircraftConverter : IFsuipcSimConnectAircraftConver
 
     private readonly Dictionary<string, Addon> pathToAddonPrepar3dDictionary;
 
-    public FsuipcSimConnectAircraftConverter(IAddonService addonInfoService)
+    public FsuipcSimConnectAircraftConverter(IAddonService addonService)
     {
-        var addons = addonInfoService.GetAddons();
+        var addons = addonService.GetAddons();
 
         // ToDictionary throws if two add-ons for the same simulator family share an AircraftFile;
         // only the X-Plane map groups duplicates.

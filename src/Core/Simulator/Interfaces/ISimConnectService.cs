@@ -10,7 +10,7 @@ public interface ISimConnectService : ISimulatorInterface
     /// </summary>
     IntPtr? WindowHandle { get; set; }
 
-    void NotifyMesssage();
+    void NotifyMessage();
 
     void Connect();
 

@@ -112,7 +112,7 @@ public class SimConnectService : ISimConnectService
     /// Intended to run when the window gets the SimConnect message; it dispatches pending messages
     /// to the handlers. Does nothing when not connected.
     /// </summary>
-    public void NotifyMesssage()
+    public void NotifyMessage()
     {
         if (!isConnected || simConnect is null)
             return;
@@ -129,14 +129,14 @@ public class SimConnectService : ISimConnectService
     }
 
     /// <summary>
-    /// Unlike NotifyMesssage, this throws when not connected.
+    /// Unlike NotifyMessage, this throws when not connected.
     /// </summary>
     public void ProcessData()
     {
         if (!isConnected || simConnect is null)
             throw new SimulatorNotConnectedException("SimConnect is not connected.");
 
-        NotifyMesssage();
+        NotifyMessage();
     }
 
     /// <summary>
@@ -360,7 +360,7 @@ public class SimConnectService : ISimConnectService
     }
 
     /// <summary>
-    /// State is reset before any disposal so GetData and NotifyMesssage stop at once even if
+    /// State is reset before any disposal so GetData and NotifyMessage stop at once even if
     /// disposal throws. The finally block always drops the reference, so a later Connect creates a
     /// new session.
     /// </summary>

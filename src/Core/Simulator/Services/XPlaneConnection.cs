@@ -206,8 +206,7 @@ internal class XPlaneConnection : IDisposable
         message.Add(frequency);
         message.Add(dataRef.SenderIndex);
         message.Add(dataRef.Name, 400);
-        var messageBuffer = message.GetBytes();
-        return messageBuffer;
+        return message.GetBytes();
     }
 
     /// <summary>
@@ -221,8 +220,7 @@ internal class XPlaneConnection : IDisposable
         message.Add(frequency);
         message.Add(dataRef.SenderIndexStart + offset);
         message.Add($"{dataRef.Name}[{offset}]", 400);
-        var messageBuffer = message.GetBytes();
-        return messageBuffer;
+        return message.GetBytes();
     }
 
     public XPlaneDataRef RegisterDataRef(string dataRefName, int frequency)

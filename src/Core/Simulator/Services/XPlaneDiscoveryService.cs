@@ -72,7 +72,7 @@ public class XPlaneDiscoveryService : IXPlaneDiscoveryService
                 Log.Debug($"Beacon from {received.RemoteEndPoint.Address}");
 
                 // Shorter packets would make XPlaneBeacon throw.
-                if (received.Buffer.Length < 22)
+                if (received.Buffer.Length < XPlaneBeacon.MinimumPacketLength)
                 {
                     continue;
                 }
@@ -126,7 +126,7 @@ internal class XPlaneBeacon
     /// 5-byte header, 2 version bytes, three 4-byte ints and a 2-byte port make 21 bytes, plus at
     /// least the name's NUL byte.
     /// </summary>
-    private const int MinimumPacketLength = 22;
+    internal const int MinimumPacketLength = 22;
 
     public byte BeaconMajorVersion { get; set; }
     public byte BeaconMinorVersion { get; set; }

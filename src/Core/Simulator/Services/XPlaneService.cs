@@ -604,8 +604,7 @@ public class XPlaneService : IXPlaneService, ISimulatorInterface
         var relativePath = this.aircraftRelativePathDataRef?.Value;
         var livery = this.aircraftLiveryPathDataRef?.Value;
 
-        var aircraftInfo = this.xPlaneAircraftConverter.GetAircraft(name, icao, description, relativePath, livery);
-        return aircraftInfo;
+        return this.xPlaneAircraftConverter.GetAircraft(name, icao, description, relativePath, livery);
     }
 
     /// <summary>
