@@ -19,7 +19,7 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
 
     private List<LiveMapFlightDto> _livemapFlights = [];
 
-    private const string _mapId       = "main-livemap";
+    private const string MapId        = "main-livemap";
     private const string OwnMarkerId  = "own-aircraft";
 
     private const int PollIntervalSeconds = 30;
@@ -66,12 +66,12 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
             return;
 
         await JS.InvokeVoidAsync("mapInterop.init",
-            _mapId, DefaultLat, DefaultLng, DefaultZoom, ThemeService.IsDark);
+            MapId, DefaultLat, DefaultLng, DefaultZoom, ThemeService.IsDark);
 
         // Created only after init, so marker clicks can call back into this component. It is
         // disposed in DisposeAsync.
         _dotNetRef = DotNetObjectReference.Create(this);
-        await JS.InvokeVoidAsync("mapInterop.registerClickCallback", _mapId, _dotNetRef);
+        await JS.InvokeVoidAsync("mapInterop.registerClickCallback", MapId, _dotNetRef);
 
         SimulatorDataService.DataChanged += OnSimulatorDataChanged;
         ThemeService.OnThemeChanged += OnThemeChanged;
@@ -87,7 +87,7 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
 
     private void OnThemeChanged() =>
         InvokeAsync(() => JS.InvokeVoidAsync(
-            "mapInterop.setTheme", _mapId, ThemeService.IsDark).AsTask());
+            "mapInterop.setTheme", MapId, ThemeService.IsDark).AsTask());
 
     [JSInvokable]
     public async Task OnMarkerClicked(string markerId)
@@ -115,13 +115,13 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
         await SetSelectionAsync(markerId);
 
         if (_markers.TryGetValue(markerId, out var pos))
-            await JS.InvokeVoidAsync("mapInterop.panTo", _mapId, pos.Lat, pos.Lng);
+            await JS.InvokeVoidAsync("mapInterop.panTo", MapId, pos.Lat, pos.Lng);
     }
 
     private async Task SetSelectionAsync(string? markerId)
     {
         _selectedMarkerId = markerId;
-        await JS.InvokeVoidAsync("mapInterop.setSelected", _mapId, markerId);
+        await JS.InvokeVoidAsync("mapInterop.setSelected", MapId, markerId);
     }
 
     private LiveMapFlightDto? GetSelectedFlight()
@@ -258,7 +258,7 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
 
             // Selection is sent again after the markers are redrawn, so a marker that was just
             // created also shows as selected.
-            await JS.InvokeVoidAsync("mapInterop.setSelected", _mapId, _selectedMarkerId);
+            await JS.InvokeVoidAsync("mapInterop.setSelected", MapId, _selectedMarkerId);
 
             await FollowSelectionAsync();
 
@@ -315,7 +315,7 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
         string? aircraftType, bool isOwn = false)
     {
         await JS.InvokeVoidAsync("mapInterop.setMarker",
-            _mapId, id, lat, lng, heading, aircraftType, isOwn);
+            MapId, id, lat, lng, heading, aircraftType, isOwn);
         // The position is recorded only after the JS call succeeds, so panning and follow never
         // use a marker the map failed to place.
         _markers[id] = (lat, lng);
@@ -323,14 +323,14 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
 
     public async Task RemoveAircraftMarker(string id)
     {
-        await JS.InvokeVoidAsync("mapInterop.removeMarker", _mapId, id);
+        await JS.InvokeVoidAsync("mapInterop.removeMarker", MapId, id);
         _markers.Remove(id);
     }
 
     private async Task ResetView()
     {
         _following = false;
-        await JS.InvokeVoidAsync("mapInterop.flyTo", _mapId, DefaultLat, DefaultLng, DefaultZoom);
+        await JS.InvokeVoidAsync("mapInterop.flyTo", MapId, DefaultLat, DefaultLng, DefaultZoom);
     }
 
     private async Task ToggleFollow()
@@ -344,7 +344,7 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
         // Follow does nothing until the selected id has a recorded position. Turning it on with no
         // selection only sets the flag.
         if (_following && _selectedMarkerId != null && _markers.TryGetValue(_selectedMarkerId, out var pos))
-            await JS.InvokeVoidAsync("mapInterop.panTo", _mapId, pos.Lat, pos.Lng);
+            await JS.InvokeVoidAsync("mapInterop.panTo", MapId, pos.Lat, pos.Lng);
     }
 
     public async ValueTask DisposeAsync()
@@ -356,6 +356,6 @@ public partial class LiveMap : ComponentBase, IAsyncDisposable
         if (_pollTimer != null)
             await _pollTimer.DisposeAsync();
         _dotNetRef?.Dispose();
-        await JS.InvokeVoidAsync("mapInterop.destroy", _mapId);
+        await JS.InvokeVoidAsync("mapInterop.destroy", MapId);
     }
 }

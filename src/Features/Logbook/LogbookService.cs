@@ -91,6 +91,6 @@ public class LogbookService
 
         // Uses the current culture; "1:30" parses as 1 hour 30 minutes, and "90" parses as 90
         // days.
-        return TimeSpan.TryParse(value, out var parsed) ? parsed : (TimeSpan?)null;
+        return TimeSpan.TryParse(value, out var parsed) ? parsed : null;
     }
 }

@@ -880,7 +880,7 @@ public class Timetable : ComponentBase, IDisposable
             builder.AddAttribute(10, "placeholder", placeholder);
         builder.AddAttribute(11, "value", value?.ToString() ?? "");
         builder.AddAttribute(12, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this,
-            e => setValue(int.TryParse(e.Value?.ToString(), out var n) ? n : (int?)null)));
+            e => setValue(int.TryParse(e.Value?.ToString(), out var n) ? n : null)));
         builder.CloseElement();
         builder.CloseElement();
     }
