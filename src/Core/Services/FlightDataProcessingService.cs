@@ -973,11 +973,11 @@ namespace IxlaZa.Core.Services
             // no ground contact in the past minute, and a falling trend over the past 30 s.
             if (flightState.FlightPhase is FlightPhase.Climb or FlightPhase.Cruise &&
                 flightData is { AltitudeAboveGround: < 500, VerticalSpeed: < -50 } &&
-                flightState.FlightData.GetValuesInWindow(TimeSpan.FromMinutes(1), true) is { } values180 &&
-                values180.All(v => !v.FlightData.IsOnGround) &&
+                flightState.FlightData.GetValuesInWindow(TimeSpan.FromMinutes(1), true) is { } values60 &&
+                values60.All(v => !v.FlightData.IsOnGround) &&
                 flightState.FlightData.GetValuesInWindow(TimeSpan.FromSeconds(30), false) is { } values30 &&
                 values30[0].FlightData.Altitude > flightData.Altitude &&
-                values30.Select(v => v.FlightData.VerticalSpeed).Average() < 0)
+                values30.Average(v => v.FlightData.VerticalSpeed) < 0)
             {
                 return true;
             }
@@ -1263,13 +1263,10 @@ namespace IxlaZa.Core.Services
                     this.FetchLocationAsync(ScheduledEventType.TaxiIn, booking.Id, flightData.Latitude, flightData.Longitude, (int)Math.Round(flightData.HeadingTrue));
 
                     var distance = 0.0;
-                    if (flightState is { } notNull)
+                    if (flightState.TouchDownPosition is { } touchdownPosition)
                     {
-                        if (notNull.TouchDownPosition is { } touchdownPosition)
-                        {
-                            distance = GreatCircleCalculator.GetDistance(touchdownPosition.Latitude, touchdownPosition.Longitude,
-                                flightData.Latitude, flightData.Longitude);
-                        }
+                        distance = GreatCircleCalculator.GetDistance(touchdownPosition.Latitude, touchdownPosition.Longitude,
+                            flightData.Latitude, flightData.Longitude);
                     }
 
                     flightState.FlightPhase = FlightPhase.TaxiIn;

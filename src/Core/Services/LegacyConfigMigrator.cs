@@ -102,20 +102,20 @@ public static class LegacyConfigMigrator
             return;
         }
 
-        var residentialSettings = Path.Combine(appDataFolder, "settings.json");
-        if (File.Exists(residentialSettings))
+        var appDataSettings = Path.Combine(appDataFolder, "settings.json");
+        if (File.Exists(appDataSettings))
         {
             // The legacy file takes over; keep the existing one as a backup.
             var archived = Path.Combine(appDataFolder, "settings.superseded.json");
             // Overwrite replaces any earlier superseded backup, so only the most recently
             // displaced settings file is kept.
-            File.Move(residentialSettings, archived, overwrite: true);
-            Log.Info("Existing " + residentialSettings + " superseded by the active settings file; kept as " + archived);
+            File.Move(appDataSettings, archived, overwrite: true);
+            Log.Info("Existing " + appDataSettings + " superseded by the active settings file; kept as " + archived);
         }
 
         // No overwrite is needed here because any existing settings.json was just moved aside.
-        File.Move(legacySettings, residentialSettings);
-        Log.Info("Moved settings to " + residentialSettings);
+        File.Move(legacySettings, appDataSettings);
+        Log.Info("Moved settings to " + appDataSettings);
     }
 
     private static void MoveSoundPacks(string legacyFolder, string appDataFolder)
@@ -126,19 +126,19 @@ public static class LegacyConfigMigrator
             return;
         }
 
-        var residentialSoundPacks = Path.Combine(appDataFolder, "soundpacks");
-        if (!Directory.Exists(residentialSoundPacks))
+        var appDataSoundPacks = Path.Combine(appDataFolder, "soundpacks");
+        if (!Directory.Exists(appDataSoundPacks))
         {
             // With no target folder the whole directory moves in one step; the per-pack merge
             // below is only for an existing target.
-            Directory.Move(legacySoundPacks, residentialSoundPacks);
-            Log.Info("Moved sound packs to " + residentialSoundPacks);
+            Directory.Move(legacySoundPacks, appDataSoundPacks);
+            Log.Info("Moved sound packs to " + appDataSoundPacks);
             return;
         }
 
         foreach (var pack in Directory.EnumerateDirectories(legacySoundPacks))
         {
-            var target = Path.Combine(residentialSoundPacks, Path.GetFileName(pack));
+            var target = Path.Combine(appDataSoundPacks, Path.GetFileName(pack));
             // A pack name already present is left in the legacy folder, so that folder stays
             // non-empty and is not deleted.
             if (!Directory.Exists(target))
@@ -154,7 +154,7 @@ public static class LegacyConfigMigrator
             Directory.Delete(legacySoundPacks);
         }
 
-        Log.Info("Merged sound packs into " + residentialSoundPacks);
+        Log.Info("Merged sound packs into " + appDataSoundPacks);
     }
 
     /// <summary>
