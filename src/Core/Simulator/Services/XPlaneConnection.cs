@@ -176,14 +176,14 @@ internal class XPlaneConnection : IDisposable
                 data.Buffer[offset + 2],
                 data.Buffer[offset + 3],
             ]);
-            var offset1 = offset + 4;
+            var valueOffset = offset + 4;
             float value = BitConverter.ToSingle([
-                data.Buffer[offset1],
-                data.Buffer[offset1 + 1],
-                data.Buffer[offset1 + 2],
-                data.Buffer[offset1 + 3],
+                data.Buffer[valueOffset],
+                data.Buffer[valueOffset + 1],
+                data.Buffer[valueOffset + 2],
+                data.Buffer[valueOffset + 3],
             ]);
-            offset = offset1 + 4;
+            offset = valueOffset + 4;
 
             // Ids with no subscription, such as late replies after deregistration, are dropped.
             if (this.subscribedDataRefs.TryGetValue(id, out var dataRef))
