@@ -169,7 +169,7 @@ public class Timetable : ComponentBase, IDisposable
 
         // A default ApplicationState means not signed in, and that check comes before the airline
         // check.
-        if (ApplicationService.ApplicationState == default(ApplicationState))
+        if (ApplicationService.ApplicationState == ApplicationState.LoggedOut)
         {
             builder.AddMarkupContent(3, NotSignedInMarkup);
         }
@@ -993,7 +993,7 @@ public class Timetable : ComponentBase, IDisposable
         ApplicationService.UserChanged += OnUserChanged;
         // The handlers are attached even when signed out, so a later sign-in can trigger loading
         // through OnUserChanged.
-        if (ApplicationService.ApplicationState == default(ApplicationState))
+        if (ApplicationService.ApplicationState == ApplicationState.LoggedOut)
             return;
         await LoadAirlinesAsync();
     }
@@ -1322,7 +1322,7 @@ public class Timetable : ComponentBase, IDisposable
     {
         // On sign-out, _airlines is set to null so the "no memberships" branch never sees stale
         // data. The not-signed-in check in the render comes first anyway.
-        if (ApplicationService.ApplicationState == default(ApplicationState))
+        if (ApplicationService.ApplicationState == ApplicationState.LoggedOut)
         {
             _airlines = null;
             _flights = new();
