@@ -18,7 +18,7 @@ public class AirlineConverter : IAirlineConverter
             Prefix = airlineDto.Prefix,
             LogoUrlLight = airlineDto.LogoUrlLight,
             LogoUrlDark = airlineDto.LogoUrlDark,
-            accentColorHex = airlineDto.AccentColor,
+            AccentColorHex = airlineDto.AccentColor,
             NavigraphLinked = airlineDto.NavigraphLinked,
             EnableImperialUnits = airlineDto.EnableImperialUnits
         };

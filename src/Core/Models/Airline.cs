@@ -10,7 +10,7 @@ namespace IxlaZa.Core.Models
         public required string Prefix { get; set; }
         public required string LogoUrlLight { get; set; }
         public required string LogoUrlDark { get; set; }
-        public string? accentColorHex { get; set; }
+        public string? AccentColorHex { get; set; }
         public bool NavigraphLinked { get; set; }
         public bool EnableImperialUnits { get; set; }
     }

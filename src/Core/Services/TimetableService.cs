@@ -161,7 +161,7 @@ namespace IxlaZa.Core.Services
                 Prefix = a.Prefix,
                 LogoUrlLight = a.LogoUrlLight,
                 LogoUrlDark = a.LogoUrlDark,
-                accentColorHex = a.AccentColor,
+                AccentColorHex = a.AccentColor,
                 NavigraphLinked = a.NavigraphLinked
             }).ToList();
         }
@@ -193,7 +193,7 @@ namespace IxlaZa.Core.Services
                     Prefix = airline.Prefix,
                     LogoUrlLight = airline.LogoUrlLight,
                     LogoUrlDark = airline.LogoUrlDark,
-                    accentColorHex = airline.AccentColor,
+                    AccentColorHex = airline.AccentColor,
                     NavigraphLinked = airline.NavigraphLinked
                 },
                 Booking = new Booking

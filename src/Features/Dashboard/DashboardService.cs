@@ -156,16 +156,12 @@ public class DashboardService
     /// </summary>
     private static AirlineDto? ResolveAirline(UserDto user)
     {
-
-
         if (user.Airlines.Count == 0)
-
             return null;
 
         if (user.ActiveAirlineId.HasValue)
             return user.Airlines.FirstOrDefault(a => a.Id == user.ActiveAirlineId.Value)
                    ?? user.Airlines[0];
-
 
         return user.Airlines[0];
     }
@@ -213,7 +209,7 @@ public class DashboardService
                 Prefix = airline.Prefix,
                 LogoUrlLight = airline.LogoUrlLight,
                 LogoUrlDark = airline.LogoUrlDark,
-                accentColorHex = airline.AccentColor,
+                AccentColorHex = airline.AccentColor,
                 NavigraphLinked = airline.NavigraphLinked
             },
             Booking = BuildBooking(airline),
@@ -256,37 +252,25 @@ public class DashboardService
         }).ToList();
     }
 
-
     private static List<DashboardBanner> MapBanners(DashboardBannersResponseDto? response)
     {
         if (response?.Banners is null)
-
             return [];
 
-
         return response.Banners
-
             .Where(b => !IsSystemNotice(b.Category))
-
             .Select(b => new DashboardBanner
             {
                 Category = b.Category,
-
                 Label = b.Label,
-
                 Title = b.Title,
-
                 Subtitle = b.Subtitle,
-
                 ImageUrl = b.ImageUrl,
-
                 Href = b.Href,
-
                 Background = b.Background
             })
             .ToList();
     }
-
 
     /// <summary>
     /// Case-insensitive, so "System_Notice" also counts as a system notice.
@@ -295,7 +279,6 @@ public class DashboardService
     {
         return string.Equals(category, SystemNoticeCategory, StringComparison.OrdinalIgnoreCase);
     }
-
 
     /// <summary>
     /// Platform notices come first, then airline alerts. Banners in the system notice category land
