@@ -29,7 +29,7 @@ namespace IxlaZa.Core.Services
         /// Announcements are ordered by the UTC time they were queued, so they play oldest first,
         /// one per tick.
         /// </summary>
-        private readonly PriorityQueue<(string, bool, FlightPhase), DateTime> announcementEvents = new();
+        private readonly PriorityQueue<(string UrlOrPath, bool IsFile, FlightPhase FlightPhase), DateTime> announcementEvents = new();
 
         /// <summary>
         /// These flags make each phase announce at most once per flight. They are cleared whenever
@@ -138,16 +138,16 @@ namespace IxlaZa.Core.Services
             if (announcement != null)
             {
                 var now = timeService.GetDateTimeNowUtc();
-                // Item2 true means a local file (custom or bundled). False means an airline URL.
-                if (announcement.Value.Item2)
+                // IsFile true means a local file (custom or bundled). False means an airline URL.
+                if (announcement.Value.IsFile)
                 {
-                    soundService.PlaySoundFromFile(announcement.Value.Item1);
+                    soundService.PlaySoundFromFile(announcement.Value.UrlOrPath);
                 }
                 else
                 {
-                    soundService.PlaySoundFromUrl(announcement.Value.Item1);
+                    soundService.PlaySoundFromUrl(announcement.Value.UrlOrPath);
                 }
-                Log.Info($"Announcement played at {now:O} | Phase={announcement.Value.Item3} | Source={(announcement.Value.Item2 ? "file" : "url")} | Path={announcement.Value.Item1}");
+                Log.Info($"Announcement played at {now:O} | Phase={announcement.Value.FlightPhase} | Source={(announcement.Value.IsFile ? "file" : "url")} | Path={announcement.Value.UrlOrPath}");
             }
 
             var flightState = simulatorDataService.FlightState;
@@ -327,12 +327,12 @@ namespace IxlaZa.Core.Services
             }
         }
 
-        private void EnqueueAnnouncement(string urlOrPath, bool isCustom, FlightPhase flightPhase)
+        private void EnqueueAnnouncement(string urlOrPath, bool isFile, FlightPhase flightPhase)
         {
-            announcementEvents.Enqueue((urlOrPath, isCustom, flightPhase), timeService.GetDateTimeNowUtc());
+            announcementEvents.Enqueue((urlOrPath, isFile, flightPhase), timeService.GetDateTimeNowUtc());
         }
 
-        private (string, bool, FlightPhase)? GetAnnouncement()
+        private (string UrlOrPath, bool IsFile, FlightPhase FlightPhase)? GetAnnouncement()
         {
             if (!announcementEvents.TryPeek(out _, out DateTime priority))
                 return null;

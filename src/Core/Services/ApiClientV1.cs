@@ -15,7 +15,7 @@ namespace IxlaZa.Core.Services;
 /// </summary>
 public class ApiClientV1 : IApiClientV1
 {
-    private readonly HttpClient ApiHttpClient;
+    private readonly HttpClient apiHttpClient;
     private readonly ISettingsService settingsService;
     private static readonly ILog Log = AppLogger.For<ApiClientV1>();
 
@@ -47,7 +47,7 @@ public class ApiClientV1 : IApiClientV1
         this.settingsService = settingsService;
         // The 15 second timeout applies to each attempt, so one token renewal can take far longer
         // overall.
-        ApiHttpClient = new HttpClient
+        apiHttpClient = new HttpClient
         {
             BaseAddress = new Uri(settingsService.ApiUrl),
             Timeout = TimeSpan.FromSeconds(15)
@@ -57,7 +57,7 @@ public class ApiClientV1 : IApiClientV1
         var connectVersion = versionService.ConnectVersion.StartsWith("v", StringComparison.OrdinalIgnoreCase)
             ? versionService.ConnectVersion[1..]
             : versionService.ConnectVersion;
-        ApiHttpClient.DefaultRequestHeaders.Add("X-Connect-Version", connectVersion);
+        apiHttpClient.DefaultRequestHeaders.Add("X-Connect-Version", connectVersion);
     }
 
     /// <summary>
@@ -83,7 +83,7 @@ public class ApiClientV1 : IApiClientV1
         HttpResponseMessage response;
         try
         {
-            response = await ApiHttpClient.PostAsJsonAsync(requestUri, requestDto);
+            response = await apiHttpClient.PostAsJsonAsync(requestUri, requestDto);
         }
         catch (HttpRequestException e)
         {
@@ -344,7 +344,7 @@ public class ApiClientV1 : IApiClientV1
         {
             if (disposing)
             {
-                ApiHttpClient.Dispose();
+                apiHttpClient.Dispose();
             }
 
             disposedValue = true;

@@ -18,7 +18,6 @@ public class SettingsService : ISettingsService
     private static readonly string AppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BELLAVIA Connect");
     private static readonly string SettingsPath = Path.Combine(AppDataFolder, "settings.json");
     private static readonly string DefaultSoundPackPath = Path.Combine(AppDataFolder, "soundpacks");
-    private readonly string _configPath = SettingsPath;
     private UserSettings userSettings = new();
     private const string DefaultApiUrl = "https://connect.service.example/api/v1/";
 
@@ -408,13 +407,13 @@ public class SettingsService : ISettingsService
     {
         try
         {
-            userSettings = File.Exists(_configPath)
-                ? JsonSerializer.Deserialize<UserSettings>(File.ReadAllText(_configPath), JsonOptions) ?? new()
+            userSettings = File.Exists(SettingsPath)
+                ? JsonSerializer.Deserialize<UserSettings>(File.ReadAllText(SettingsPath), JsonOptions) ?? new()
                 : new();
         }
         catch (Exception e)
         {
-            Log.Error("Failed to load settings from " + _configPath, e);
+            Log.Error("Failed to load settings from " + SettingsPath, e);
             LoadDefaults();
         }
         // Migration runs on whatever was loaded, defaults included, and the file is rewritten only
@@ -433,11 +432,11 @@ public class SettingsService : ISettingsService
         try
         {
             Directory.CreateDirectory(AppDataFolder);
-            File.WriteAllText(_configPath, JsonSerializer.Serialize(userSettings, JsonOptions));
+            File.WriteAllText(SettingsPath, JsonSerializer.Serialize(userSettings, JsonOptions));
         }
         catch (Exception e)
         {
-            Log.Error("Failed to save settings to " + _configPath, e);
+            Log.Error("Failed to save settings to " + SettingsPath, e);
         }
     }
     private void LoadDefaults()

@@ -306,10 +306,8 @@ namespace IxlaZa.Core.Services
 
             // Crashed and Arrived switch the timer to 50 ms; any other phase change goes back to
             // 500 ms.
-            var nextCheckMilliseconds =
-                FlightState.FlightPhase == FlightPhase.Crashed ||
+            return FlightState.FlightPhase == FlightPhase.Crashed ||
                 FlightState.FlightPhase == FlightPhase.Arrived ? 50 : 500;
-            return nextCheckMilliseconds;
         }
 
         /// <summary>
