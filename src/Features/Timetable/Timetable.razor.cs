@@ -149,7 +149,7 @@ public class Timetable : ComponentBase, IDisposable
     private IEnumerable<(string Icao, string Name)> DepAirports =>
         _flights.Select(f => (f.DepartureIcao, f.DepartureName))
                 .Distinct()
-                .OrderBy<(string, string), string>(a => a.Item2);
+                .OrderBy(a => a.DepartureName);
 
     // Flights after applying the client-side dep/range filters, soonest departure first
     private List<TimetableFlight> FilteredFlights => _flights
