@@ -46,7 +46,7 @@ namespace IxlaZa.Core.Services
                     ? _pilotReportConverter.ConvertContinuationOffer(booking.ContinuationOffer)
                     : null;
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 // Any API or conversion failure is reported as "no offer" so callers do not need
                 // to handle exceptions.

@@ -59,7 +59,7 @@ public class SentryService : ISentryService
         });
     }
 
-    public void ReportAircraftData(System.Collections.Generic.List<(string Name, string Value)> tags)
+    public void ReportAircraftData(List<(string Name, string Value)> tags)
     {
         // Nothing is sent while a debugger is attached, keeping development sessions out of the
         // reports.

@@ -21,7 +21,7 @@ namespace IxlaZa.Core.Services
     /// Sound service that funnels playback and device changes through a single dedicated worker thread
     /// so concurrent callers cannot race the audio engine, components, or state events.
     /// </summary>
-    public class SoundService : ISoundService, System.IDisposable
+    public class SoundService : ISoundService, IDisposable
     {
         /// <summary>
         /// Calls into the audio engine go through the single worker; only Volume, GetDevices and
@@ -30,7 +30,7 @@ namespace IxlaZa.Core.Services
         private static readonly log4net.ILog Log = AppLogger.For<SoundService>();
 
         private readonly Thread workerThread;
-        private readonly BlockingCollection<System.Action> queue = new BlockingCollection<System.Action>();
+        private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         private readonly ConcurrentDictionary<SoundComponent, ISoundDataProvider> soundDataProviders = new ConcurrentDictionary<SoundComponent, ISoundDataProvider>();
 
         private MiniAudioEngine? audioEngine;
@@ -39,7 +39,7 @@ namespace IxlaZa.Core.Services
         private HttpClient? httpClient;
         private bool disposed;
 
-        public event System.EventHandler<SoundEventArgs>? StateChanged;
+        public event EventHandler<SoundEventArgs>? StateChanged;
 
         public SoundService()
         {
@@ -111,11 +111,11 @@ namespace IxlaZa.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<PlaybackDevice> GetDevices()
+        public List<PlaybackDevice> GetDevices()
         {
             if (audioEngine == null)
             {
-                return new System.Collections.Generic.List<PlaybackDevice>();
+                return new List<PlaybackDevice>();
             }
             // Returns an empty list until Init has run on the worker, even if Init was already
             // called.
@@ -159,7 +159,7 @@ namespace IxlaZa.Core.Services
                 queue.CompleteAdding();
                 workerThread.Join();
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error("Error shutting down sound worker thread", ex);
             }
@@ -175,12 +175,12 @@ namespace IxlaZa.Core.Services
                 httpClient?.Dispose();
                 queue.Dispose();
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error("Error disposing sound service", ex);
             }
 
-            System.GC.SuppressFinalize(this);
+            GC.SuppressFinalize(this);
         }
 
         private void WorkerLoop()
@@ -193,7 +193,7 @@ namespace IxlaZa.Core.Services
                 {
                     action();
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     // One failing action is logged and skipped so later queued actions still run.
                     Log.Error("Error in sound worker thread", ex);
@@ -201,7 +201,7 @@ namespace IxlaZa.Core.Services
             }
         }
 
-        private void Enqueue(System.Action action)
+        private void Enqueue(Action action)
         {
             // Cheap early exit; the catch below still covers CompleteAdding racing between this
             // check and Add.
@@ -213,7 +213,7 @@ namespace IxlaZa.Core.Services
             {
                 queue.Add(action);
             }
-            catch (System.InvalidOperationException)
+            catch (InvalidOperationException)
             {
                 // Worker was drained during shutdown; drop silently.
             }
@@ -231,7 +231,7 @@ namespace IxlaZa.Core.Services
                 httpClient ??= new HttpClient();
                 audioEngine ??= new MiniAudioEngine();
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error("Unable to initialize audio engine", ex);
                 return;
@@ -248,7 +248,7 @@ namespace IxlaZa.Core.Services
                 // selection.
                 DeviceInfo? targetDeviceInfo = audioEngine.PlaybackDevices
                     .Select(d => (DeviceInfo?)d)
-                    .FirstOrDefault(d => string.Equals(d?.Name, playbackDeviceName, System.StringComparison.Ordinal));
+                    .FirstOrDefault(d => string.Equals(d?.Name, playbackDeviceName, StringComparison.Ordinal));
 
                 // A repeated Init replaces the device, so the one opened before is released first.
                 playbackDevice?.Stop();
@@ -258,7 +258,7 @@ namespace IxlaZa.Core.Services
                 playbackDevice.MasterMixer.Volume = volume / 100f;
                 playbackDevice.Start();
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 // Deliberately caught here: SoundFlow failures must never crash the host.
                 Log.Error("Unable to initialize playback device", ex);
@@ -280,7 +280,7 @@ namespace IxlaZa.Core.Services
                 ISoundDataProvider provider = new NetworkDataProvider(audioEngine, audioFormat.Value, url);
                 PlaySound(provider);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 // Deliberately caught here: SoundFlow failures must never crash the host.
                 Log.Error($"Error playing file {url}", ex);
@@ -305,7 +305,7 @@ namespace IxlaZa.Core.Services
                 catch { stream.Dispose(); throw; }
                 PlaySound(provider);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error($"Error playing file {path}", ex);
             }
@@ -323,7 +323,7 @@ namespace IxlaZa.Core.Services
                 ISoundDataProvider provider = new StreamDataProvider(audioEngine, audioFormat.Value, soundStream);
                 PlaySound(provider);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error("Error playing stream", ex);
             }
@@ -357,7 +357,7 @@ namespace IxlaZa.Core.Services
             {
                 StopAndDisposeOldStreams();
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error("Error disposing old streams", ex);
             }
@@ -419,7 +419,7 @@ namespace IxlaZa.Core.Services
             RaiseStateChanged(isPlaying: false, isPaused: false);
         }
 
-        private void Player_PlaybackEnded(object? sender, System.EventArgs e)
+        private void Player_PlaybackEnded(object? sender, EventArgs e)
         {
             // Re-enter the worker thread instead of mutating shared state on the audio callback.
             if (sender is not SoundComponent player)
@@ -452,7 +452,7 @@ namespace IxlaZa.Core.Services
             }
             DeviceInfo? request = audioEngine.PlaybackDevices
                 .Select(d => (DeviceInfo?)d)
-                .FirstOrDefault(d => string.Equals(d?.Name, device.Name, System.StringComparison.Ordinal));
+                .FirstOrDefault(d => string.Equals(d?.Name, device.Name, StringComparison.Ordinal));
 
             // Lookup uses the same exact, case-sensitive name match as Init.
             if (request == null)
@@ -505,7 +505,7 @@ namespace IxlaZa.Core.Services
                     playbackDevice.Start();
                 }
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 // Deliberately caught here: SoundFlow failures must never crash the host.
                 Log.Error("Unable to initialize playback device", ex);

@@ -16,7 +16,7 @@ namespace IxlaZa.Core.Services
             this.apiClient = apiClient;
         }
 
-        public async System.Threading.Tasks.Task<TimetableResult> GetFlightsAsync(int airlineId, string? callsignParameterId = null)
+        public async Task<TimetableResult> GetFlightsAsync(int airlineId, string? callsignParameterId = null)
         {
             Log.Debug($"Fetching timetable for airline {airlineId}, callsign scope {callsignParameterId ?? "(pilot default)"}");
 
@@ -33,7 +33,7 @@ namespace IxlaZa.Core.Services
                 Log.Info($"Timetable scope {callsignParameterId} was not honoured; server applied {response.SelectedCallsign ?? "(none)"}");
             }
 
-            var aircraftCatalog = new System.Collections.Generic.Dictionary<int, EligibleAircraft>();
+            var aircraftCatalog = new Dictionary<int, EligibleAircraft>();
             foreach (BookingAircraftDto aircraft in response.Aircraft)
             {
                 // Indexer assignment, so a repeated aircraft id keeps the last entry instead of
@@ -78,15 +78,15 @@ namespace IxlaZa.Core.Services
 
         private static TimetableFlight ToTimetableFlight(
             TimetableFlightDto f,
-            System.Collections.Generic.Dictionary<int, EligibleAircraft> aircraftCatalog,
+            Dictionary<int, EligibleAircraft> aircraftCatalog,
             ref int unresolvedAircraftIds)
         {
-            System.Collections.Generic.List<EligibleAircraft> eligible;
+            List<EligibleAircraft> eligible;
             // Ids are resolved against the shared catalog; only when a flight carries no ids does
             // it fall back to its own inline aircraft list.
             if (f.EligibleAircraftIds.Count > 0)
             {
-                eligible = new System.Collections.Generic.List<EligibleAircraft>(f.EligibleAircraftIds.Count);
+                eligible = new List<EligibleAircraft>(f.EligibleAircraftIds.Count);
                 foreach (int aircraftId in f.EligibleAircraftIds)
                 {
                     if (aircraftCatalog.TryGetValue(aircraftId, out EligibleAircraft? resolved))
@@ -130,11 +130,11 @@ namespace IxlaZa.Core.Services
             };
         }
 
-        public async System.Threading.Tasks.Task<BookFlightResponseDto> BookFlightAsync(int airlineId, int flightId, int aircraftId, string? route = null, int? altitude = null, System.DateTime? departureTime = null, string? costIndex = null)
+        public async Task<BookFlightResponseDto> BookFlightAsync(int airlineId, int flightId, int aircraftId, string? route = null, int? altitude = null, DateTime? departureTime = null, string? costIndex = null)
         {
             Log.Debug($"Booking flight {flightId} for airline {airlineId}");
 
-            BookFlightResponseDto response = await apiClient.BookFlight(new BookFlightRequestDto
+            return await apiClient.BookFlight(new BookFlightRequestDto
             {
                 AirlineId = airlineId,
                 RouteId = flightId,
@@ -144,11 +144,9 @@ namespace IxlaZa.Core.Services
                 DepartureTime = departureTime,
                 CostIndex = string.IsNullOrWhiteSpace(costIndex) ? null : costIndex
             });
-
-            return response;
         }
 
-        public async System.Threading.Tasks.Task<System.Collections.Generic.List<Airline>> GetAirlinesAsync()
+        public async Task<List<Airline>> GetAirlinesAsync()
         {
             Log.Debug("Fetching airline memberships for timetable");
 
@@ -166,7 +164,7 @@ namespace IxlaZa.Core.Services
             }).ToList();
         }
 
-        public async System.Threading.Tasks.Task<Pilot> GetPilotAsync(int airlineId)
+        public async Task<Pilot> GetPilotAsync(int airlineId)
         {
             Log.Debug($"Fetching pilot data for airline {airlineId}");
 
@@ -182,7 +180,7 @@ namespace IxlaZa.Core.Services
                 Id = userResponse.User.Id,
                 Username = string.IsNullOrWhiteSpace(pilotResponse.PilotId) ? (pilotResponse.Username ?? string.Empty) : pilotResponse.PilotId,
                 PirepCount = pilotResponse.Stats.Pireps,
-                TotalTime = new System.TimeSpan(pilotResponse.Stats.TimeFlown.Hours, pilotResponse.Stats.TimeFlown.Minutes, pilotResponse.Stats.TimeFlown.Seconds),
+                TotalTime = new TimeSpan(pilotResponse.Stats.TimeFlown.Hours, pilotResponse.Stats.TimeFlown.Minutes, pilotResponse.Stats.TimeFlown.Seconds),
                 TotalPoints = pilotResponse.Stats.TotalPoints,
                 MemberSince = pilotResponse.MemberSince,
                 Rank = new Rank { Name = pilotResponse.Rank?.Name ?? "Pilot" },
@@ -203,12 +201,12 @@ namespace IxlaZa.Core.Services
                     FlightNumber = string.Empty,
                     Departure = new Airport { Ident = "----", Name = "Unknown", Latitude = 0, Longitude = 0 },
                     Arrival = new Airport { Ident = "----", Name = "Unknown", Latitude = 0, Longitude = 0 },
-                    DepartureTime = System.DateTime.UtcNow,
-                    ArrivalTime = System.DateTime.UtcNow,
+                    DepartureTime = DateTime.UtcNow,
+                    ArrivalTime = DateTime.UtcNow,
                     AircraftName = "Unknown",
                     AircraftRegistration = "Unknown"
                 },
-                Alerts = new System.Collections.Generic.List<Alert>()
+                Alerts = new List<Alert>()
             };
         }
     }
