@@ -106,7 +106,7 @@ namespace IxlaZa.Core.Services
         {
             var airlinePath = GetAirlinePath(soundPackPath, airline);
 
-            string soundPackPath2;
+            string packFolder;
             // A blank pack name means the first pack in sorted order; with no packs it returns
             // null.
             if (string.IsNullOrWhiteSpace(soundPack))
@@ -117,17 +117,17 @@ namespace IxlaZa.Core.Services
                     return null;
                 }
 
-                soundPackPath2 = Path.Combine(airlinePath, soundPacks[0]);
+                packFolder = Path.Combine(airlinePath, soundPacks[0]);
             }
             else
             {
-                soundPackPath2 = Path.Combine(airlinePath, soundPack);
+                packFolder = Path.Combine(airlinePath, soundPack);
             }
 
             var extensions = new[] { ".mp3", ".ogg", ".wav" };
             foreach (var extension in extensions)
             {
-                var soundFilePath = Path.Combine(soundPackPath2, file + extension);
+                var soundFilePath = Path.Combine(packFolder, file + extension);
                 if (Path.Exists(soundFilePath))
                 {
                     return soundFilePath;
