@@ -35,13 +35,13 @@ namespace IxlaZa.Core.Notifications
             _notifications.Insert(0, notification);
 
             // The sound plays even when silent is true; silent only suppresses the toast.
-            var (sound, volume) = type switch
+            var (sound, priority) = type switch
             {
                 NotificationType.Warning => ("ding.wav", 2),
                 NotificationType.Error   => ("call.wav", 3),
                 _                        => ("chat.wav", 1),
             };
-            _soundService.Play(sound, volume);
+            _soundService.Play(sound, priority);
 
             if (!silent)
             {
