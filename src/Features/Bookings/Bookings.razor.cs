@@ -254,7 +254,7 @@ public partial class Bookings : ComponentBase, IDisposable
         ApplicationService.StartFlight();
     }
 
-    private void HandleCompleteFlightAsync()
+    private void HandleCompleteFlight()
     {
         ApplicationService.CompleteFlight();
         NavigationService.NavigateTo(AppPage.PirepReview);

@@ -77,7 +77,7 @@ public partial class PirepReview : ComponentBase, IDisposable
             // send is awaited.
             var flightEvents = SimulatorDataService.FlightState.Events
                 .ToList();
-            var pirepDto = new Core.Models.Pirep
+            var pirep = new Core.Models.Pirep
             {
                 Airline      = pilot.Airline,
                 Booking  = booking,
@@ -88,7 +88,7 @@ public partial class PirepReview : ComponentBase, IDisposable
                 ApproachSamples = SimulatorDataService.FlightState.ApproachSamples.ToList(),
             };
 
-            var offer = await PirepService.SendPirep(pirepDto);
+            var offer = await PirepService.SendPirep(pirep);
 
             // A diverted flight gets a continuation offer as the PIREP comes back.
             // Show it on this page rather than navigating away; the pilot resolves it
